@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Picross
+{
+    /// <summary>
+    /// Holds no behaviour of its own beyond what BaseSystem provides.
+    /// </summary>
+    public class UserInterfaceTweeningSystem : BaseSystem
+    {
+    }
+}
