@@ -11,6 +11,7 @@ public class PlayerProfile
 	public const int JURNEY_GAME_MODE = 0;
 	public const int TEA_TIME_GAME_MODE = 1;
 	public const int BRAIN_HEAT_MODE = 2;
+	public enum GameMode { STANDART = JURNEY_GAME_MODE, TEA_TIME = TEA_TIME_GAME_MODE, BRAIN_BREAKER = BRAIN_HEAT_MODE }
 
 	public string playerName;
 	public float audioVolume;

@@ -117,7 +117,7 @@ namespace Picross {
             mainMixer.SetFloat("soundEffectsVolume", -80 + 80 * Mathf.Pow(soundEffects, 0.5f));
         }
 
-		public static void PlayEffect(AudioClip scrollHoverSound, float v)
+		public static void PlayEffect(AudioClip scrollHoverSound, float v = 1f)
 		{
 			GameObject soundEffectsSourceGameObject = ((GameObject) Instantiate(Resources.Load<GameObject>("SoundEffectSource")));
 			AudioSource soundEffectsSource = soundEffectsSourceGameObject.GetComponent<AudioSource>();

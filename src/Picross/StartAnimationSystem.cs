@@ -49,7 +49,7 @@ namespace Picross
             showLayerSelectionPanel();
             yield return new WaitForSeconds(0.25f);
 
-            if (profile.gameMode == PlayerProfile.GameMode.MISTAKES)
+            if (profile.gameMode == (int)PlayerProfile.GameMode.STANDART)
             {
                 showPanel(mistakesPanel, true, 110f);
             }
