@@ -78,7 +78,7 @@ public class PlayerProfile
 	/// </summary>
 	public static int Count()
 	{
-		var directory = new DirectoryInfo(getSaveFolder());
+		var directory = Directory.CreateDirectory(getSaveFolder());
 		var myFiles = new List<FileInfo>(directory.GetFiles("*.xml"));
 		return myFiles.Count;
 	}

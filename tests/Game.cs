@@ -19,6 +19,7 @@ public sealed class Game : IDisposable
     {
         Copy(Path.Combine(Repository, "Assets"), Path.Combine(Root, "Assets"));
         Environment.SetEnvironmentVariable("HOME", Root);
+        Directory.CreateDirectory(Path.Combine(Root, "Documents"));
         Directory.SetCurrentDirectory(Root);
         Application.dataPath = Path.Combine(Root, "Assets");
         Scenes.Overrides.Clear();
