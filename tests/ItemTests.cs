@@ -1,0 +1,97 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static ClassicLevelTests;
+
+public class ItemTests
+{
+    private static int[] Counts()
+    {
+        PlayerProfile p = PlayerProfile.Load("Ann");
+        return new[] { p.hammerCount, p.bombCount, p.canCount };
+    }
+
+    private static string Use(string item, int x, int y) { return $"click {item}\ntile {x} {y}\ndown 0\nup 0\nwait 2"; }
+
+    [Fact]
+    public void TheHammerRevealsItsCellAndTheCountDropsAndIsSaved()
+    {
+        using var game = Level(0, items: 2);
+        Assert.Equal("2", Texts("HammerCount").Single());
+        game.Run(Use("Hammer", 11, 5));
+        Assert.Equal('f', Cell(11, 5));
+        Assert.Equal('e', Cell(10, 6));
+        Assert.Equal(new[] { 1, 2, 2 }, Counts());
+        Assert.Equal("1", Texts("HammerCount").Single());
+    }
+
+    [Fact]
+    public void TheBombRevealsA3x3BlockClippedAtTheEdgeAndTheCanAWholeRow()
+    {
+        using var game = Level(2, items: 1);
+        game.Run(Use("Bomb", 0, 0));
+        Assert.Equal(new[] { 'f', 'f', 'e' }, new[] { Cell(0, 0), Cell(1, 0), Cell(2, 0) });
+        Assert.Equal(new[] { 1, 0, 1 }, Counts());
+
+        game.Run("click Layer1\nwait 0.5\n" + Use("Can", 5, 1));
+        Assert.All(Enumerable.Range(7, 6), x => Assert.Equal('f', Cell(x, 1)));
+        Assert.Equal(new[] { 1, 0, 0 }, Counts());
+    }
+
+    [Fact]
+    public void AnItemOnSettledCellsIsNotUsed()
+    {
+        using var game = Level(0, items: 1);
+        game.Run(Use("Hammer", 0, 0));
+        Assert.Equal(new[] { 1, 1, 1 }, Counts());
+        game.Run("key Escape\n" + Drag(0, 8, 8, 14, 8) + "\nwait 1");
+        Assert.Equal(new[] { 1, 1, 1 }, Counts());
+        game.Run(Use("Can", 3, 8));
+        Assert.Equal(new[] { 1, 1, 1 }, Counts());
+    }
+
+    [Fact]
+    public void RightClickOrEscapeCancelsPlacementAndAnEmptyItemCannotBePicked()
+    {
+        using var game = Level(0, items: 1);
+        game.Run("click Hammer\ntile 11 5\ndown 1\nup 1\nwait 1\ndown 0\nup 0\nwait 2");
+        Assert.Equal(new[] { 1, 1, 1 }, Counts());
+        Assert.False(GameObject.Find("PlacementIcon"));
+        game.Run("click Bomb\nkey Escape\nwait 1\ntile 11 5\ndown 0\nup 0\nwait 2");
+        Assert.Equal(new[] { 1, 1, 1 }, Counts());
+
+        game.Run(Use("Hammer", 10, 6) + "\nclick Hammer\ntile 11 6\ndown 0\nup 0\nwait 2");
+        Assert.Equal(new[] { 0, 1, 1 }, Counts());
+        Assert.Equal('f', Cell(11, 6));
+        Assert.Equal(0.25f, Game.Find<UnityEngine.UI.Image>("Hammer").color.a, 3);
+    }
+
+    [Fact]
+    public void ARightJudgementMayAwardOneItemPerLevelAndItIsSaved()
+    {
+        using var game = new Game();
+        game.Profile("Ann", items: 9);
+        Scenes.Overrides["RewardingSystem.rewardChance"] = "1";
+        game.Start(3);
+        game.Run("wait 3\n" + Drag(0, 11, 5, 11, 5) + "\nwait 4");
+        Assert.Equal(28, Counts().Sum());
+        game.Run(Drag(0, 10, 6, 12, 6) + "\nwait 4");
+        Assert.Equal(28, Counts().Sum());
+        Assert.Equal(Counts().Select(c => c.ToString()), new[] { "Hammer", "Bomb", "Can" }.Select(n => Texts(n + "Count").Single()));
+    }
+
+    [Fact]
+    public void NoRewardAfterAMistakeOrForItemsAtTen()
+    {
+        using var game = new Game();
+        game.Profile("Ann", items: 9);
+        Scenes.Overrides["RewardingSystem.rewardChance"] = "1";
+        game.Start(3);
+        game.Run("wait 3\n" + Drag(1, 11, 5, 11, 5) + "\nwait 4");
+        Assert.Equal(27, Counts().Sum());
+
+        game.Profile("Ann", items: 10);
+        game.Run("load 3\nwait 3\n" + Drag(0, 11, 5, 11, 5) + "\nwait 4");
+        Assert.Equal(30, Counts().Sum());
+    }
+}
