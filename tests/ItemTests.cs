@@ -94,4 +94,29 @@ public class ItemTests
         game.Run("load 3\nwait 3\n" + Drag(0, 11, 5, 11, 5) + "\nwait 4");
         Assert.Equal(30, Counts().Sum());
     }
+
+    [Theory]
+    [InlineData(0.0, 0.15, 2)]
+    [InlineData(0.15, 0.40, 1)]
+    [InlineData(0.40, 1.0, 0)]
+    public void TheRewardIsACanBombOrHammerBy15To25To60(double from, double to, int item)
+    {
+        int seed = 0;
+        while (true)
+        {
+            var random = new System.Random(seed);
+            random.NextDouble();
+            double roll = random.NextDouble();
+            if (roll > from && roll <= to) break;
+            seed++;
+        }
+        using var game = new Game();
+        game.Profile("Ann", items: 5);
+        Scenes.Overrides["RewardingSystem.rewardChance"] = "1";
+        game.Start(3);
+        game.Run("wait 3");
+        Random.InitState(seed);
+        game.Run(Drag(0, 11, 5, 11, 5) + "\nwait 4");
+        Assert.Equal(6, Counts()[item]);
+    }
 }
