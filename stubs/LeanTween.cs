@@ -85,7 +85,7 @@ public static class LeanTween
 
     private static LTDescr AlphaTween(GameObject go, Func<Color> get, Action<Color> set, float to, float time)
     {
-        return Add(go, time, () => new Vector3(get().a, 0, 0), v => { Color c = get(); c.a = v.x; set(c); }, new Vector3(to, 0, 0));
+        return Axis(go, () => get().a, v => { Color c = get(); c.a = v; set(c); }, to, time);
     }
 
     /// <summary>The object's SpriteRenderer colour, or else its UI colour.</summary>
@@ -99,9 +99,15 @@ public static class LeanTween
 
     public static LTDescr alpha(RectTransform rect, float to, float time) { return alpha(rect.gameObject, to, time); }
 
+    // A tween of one number, read when the delay ends and written every frame.
+    private static LTDescr Axis(GameObject go, Func<float> get, Action<float> set, float to, float time)
+    {
+        return Add(go, time, () => new Vector3(get(), 0, 0), v => set(v.x), new Vector3(to, 0, 0));
+    }
+
     public static LTDescr alphaCanvas(CanvasGroup group, float to, float time)
     {
-        return Add(group.gameObject, time, () => new Vector3(group.alpha, 0, 0), v => group.alpha = v.x, new Vector3(to, 0, 0));
+        return Axis(group.gameObject, () => group.alpha, v => group.alpha = v, to, time);
     }
 
     public static LTDescr color(RectTransform rect, Color to, float time)
@@ -120,13 +126,13 @@ public static class LeanTween
     public static LTDescr scaleX(GameObject go, float to, float time)
     {
         Transform t = go.transform;
-        return Add(go, time, () => new Vector3(t.localScale.x, 0, 0), v => t.localScale = new Vector3(v.x, t.localScale.y, t.localScale.z), new Vector3(to, 0, 0));
+        return Axis(go, () => t.localScale.x, v => t.localScale = new Vector3(v, t.localScale.y, t.localScale.z), to, time);
     }
 
     public static LTDescr scaleY(GameObject go, float to, float time)
     {
         Transform t = go.transform;
-        return Add(go, time, () => new Vector3(t.localScale.y, 0, 0), v => t.localScale = new Vector3(t.localScale.x, v.x, t.localScale.z), new Vector3(to, 0, 0));
+        return Axis(go, () => t.localScale.y, v => t.localScale = new Vector3(t.localScale.x, v, t.localScale.z), to, time);
     }
 
     public static LTDescr move(GameObject go, Vector3 to, float time)
@@ -142,34 +148,34 @@ public static class LeanTween
     public static LTDescr moveX(GameObject go, float to, float time)
     {
         Transform t = go.transform;
-        return Add(go, time, () => new Vector3(t.position.x, 0, 0), v => t.position = new Vector3(v.x, t.position.y, t.position.z), new Vector3(to, 0, 0));
+        return Axis(go, () => t.position.x, v => t.position = new Vector3(v, t.position.y, t.position.z), to, time);
     }
 
     public static LTDescr moveY(GameObject go, float to, float time)
     {
         Transform t = go.transform;
-        return Add(go, time, () => new Vector3(t.position.y, 0, 0), v => t.position = new Vector3(t.position.x, v.x, t.position.z), new Vector3(to, 0, 0));
+        return Axis(go, () => t.position.y, v => t.position = new Vector3(t.position.x, v, t.position.z), to, time);
     }
 
     public static LTDescr moveX(RectTransform rect, float to, float time)
     {
-        return Add(rect.gameObject, time, () => new Vector3(rect.anchoredPosition.x, 0, 0), v => rect.anchoredPosition = new Vector2(v.x, rect.anchoredPosition.y), new Vector3(to, 0, 0));
+        return Axis(rect.gameObject, () => rect.anchoredPosition.x, v => rect.anchoredPosition = new Vector2(v, rect.anchoredPosition.y), to, time);
     }
 
     public static LTDescr moveY(RectTransform rect, float to, float time)
     {
-        return Add(rect.gameObject, time, () => new Vector3(rect.anchoredPosition.y, 0, 0), v => rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, v.x), new Vector3(to, 0, 0));
+        return Axis(rect.gameObject, () => rect.anchoredPosition.y, v => rect.anchoredPosition = new Vector2(rect.anchoredPosition.x, v), to, time);
     }
 
     public static LTDescr rotateZ(GameObject go, float to, float time)
     {
         Transform t = go.transform;
-        return Add(go, time, () => new Vector3(t.eulerAngles.z, 0, 0), v => t.eulerAngles = new Vector3(t.eulerAngles.x, t.eulerAngles.y, v.x), new Vector3(to, 0, 0));
+        return Axis(go, () => t.eulerAngles.z, v => t.eulerAngles = new Vector3(t.eulerAngles.x, t.eulerAngles.y, v), to, time);
     }
 
     public static LTDescr value(GameObject go, Action<float> callback, float from, float to, float time)
     {
-        return Add(go, time, () => new Vector3(from, 0, 0), v => callback(v.x), new Vector3(to, 0, 0));
+        return Axis(go, () => from, callback, to, time);
     }
 
     public static LTDescr delayedCall(GameObject go, float delayTime, Action callback)

@@ -11,6 +11,16 @@ public class ItemTests
         return new[] { p.hammerCount, p.bombCount, p.canCount };
     }
 
+    private static Game RewardLevel(int items)
+    {
+        var game = new Game();
+        game.Profile("Ann", items: items);
+        Scenes.Overrides["RewardingSystem.rewardChance"] = "1";
+        game.Start(3);
+        game.Run("wait 3");
+        return game;
+    }
+
     private static string Use(string item, int x, int y) { return $"click {item}\ntile {x} {y}\ndown 0\nup 0\nwait 2"; }
 
     [Fact]
@@ -69,11 +79,8 @@ public class ItemTests
     [Fact]
     public void ARightJudgementMayAwardOneItemPerLevelAndItIsSaved()
     {
-        using var game = new Game();
-        game.Profile("Ann", items: 9);
-        Scenes.Overrides["RewardingSystem.rewardChance"] = "1";
-        game.Start(3);
-        game.Run("wait 3\n" + Drag(0, 11, 5, 11, 5) + "\nwait 4");
+        using var game = RewardLevel(9);
+        game.Run(Drag(0, 11, 5, 11, 5) + "\nwait 4");
         Assert.Equal(28, Counts().Sum());
         game.Run(Drag(0, 10, 6, 12, 6) + "\nwait 4");
         Assert.Equal(28, Counts().Sum());
@@ -83,11 +90,8 @@ public class ItemTests
     [Fact]
     public void NoRewardAfterAMistakeOrForItemsAtTen()
     {
-        using var game = new Game();
-        game.Profile("Ann", items: 9);
-        Scenes.Overrides["RewardingSystem.rewardChance"] = "1";
-        game.Start(3);
-        game.Run("wait 3\n" + Drag(1, 11, 5, 11, 5) + "\nwait 4");
+        using var game = RewardLevel(9);
+        game.Run(Drag(1, 11, 5, 11, 5) + "\nwait 4");
         Assert.Equal(27, Counts().Sum());
 
         game.Profile("Ann", items: 10);
@@ -110,11 +114,7 @@ public class ItemTests
             if (roll > from && roll <= to) break;
             seed++;
         }
-        using var game = new Game();
-        game.Profile("Ann", items: 5);
-        Scenes.Overrides["RewardingSystem.rewardChance"] = "1";
-        game.Start(3);
-        game.Run("wait 3");
+        using var game = RewardLevel(5);
         Random.InitState(seed);
         game.Run(Drag(0, 11, 5, 11, 5) + "\nwait 4");
         Assert.Equal(6, Counts()[item]);
