@@ -333,7 +333,6 @@ namespace UnityEngine
             if (!sceneBuilders.TryGetValue(index, out Action builder))
                 throw new ArgumentException("Scene " + index + " is not registered.");
             CurrentScene = index;
-            int first = objects.Count;
             awakeQueue = new List<Component>();
             builder();
             List<Component> created = awakeQueue;

@@ -28,7 +28,10 @@ public class ItemTests
     {
         using var game = Level(0, items: 2);
         Assert.Equal("2", Texts("HammerCount").Single());
-        game.Run(Use("Hammer", 11, 5));
+        game.Run("click Hammer\ntile 11 5");
+        Assert.Equal(new Vector3(1, -2, 0), GameObject.Find("hammerPlacementShadow").transform.position);
+        Assert.Equal(Input.mousePosition, GameObject.Find("PlacementIcon").transform.position);
+        game.Run("down 0\nup 0\nwait 2");
         Assert.Equal('f', Cell(11, 5));
         Assert.Equal('e', Cell(10, 6));
         Assert.Equal(new[] { 1, 2, 2 }, Counts());
@@ -36,15 +39,17 @@ public class ItemTests
     }
 
     [Fact]
-    public void TheBombRevealsA3x3BlockClippedAtTheEdgeAndTheCanAWholeRow()
+    public void TheBombRevealsA3x3BlockClippedAtTheEdgeAndTheCanAWholeRowSettledOnEveryLayer()
     {
         using var game = Level(2, items: 1);
         game.Run(Use("Bomb", 0, 0));
         Assert.Equal(new[] { 'f', 'f', 'e' }, new[] { Cell(0, 0), Cell(1, 0), Cell(2, 0) });
         Assert.Equal(new[] { 1, 0, 1 }, Counts());
 
-        game.Run("click Layer1\nwait 0.5\n" + Use("Can", 5, 1));
-        Assert.All(Enumerable.Range(7, 6), x => Assert.Equal('f', Cell(x, 1)));
+        game.Run(Use("Can", 5, 0) + "\nwait 1");
+        Assert.All(Enumerable.Range(0, 20), x => Assert.Equal('l', Cell(x, 0)));
+        Assert.Equal('e', Cell(7, 1));
+        Assert.Equal(0.5f, Game.Find<UnityEngine.UI.Image>("Layer0").color.a);
         Assert.Equal(new[] { 1, 0, 0 }, Counts());
     }
 
