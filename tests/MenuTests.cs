@@ -20,6 +20,7 @@ public class MenuTests
         game.Start(0);
         game.Run("wait 1.5");
         Assert.Equal(0, Engine.CurrentScene);
+        Assert.Equal(1f, Game.Find<SpriteRenderer>("Logo").color.a);
         game.Run("wait 1");
         Assert.Equal(1, Engine.CurrentScene);
         Assert.True(Game.Shown("ProfileCreationPanel"));
