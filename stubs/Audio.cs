@@ -51,16 +51,9 @@ namespace UnityEngine.Audio
 
     public class AudioMixerSnapshot : Object
     {
-        public AudioMixer audioMixer { get; set; }
-
-        /// <summary>The snapshot the mixer moves to, and over how many seconds.</summary>
-        public static AudioMixerSnapshot Current { get; private set; }
+        /// <summary>Seconds of the last transition to this snapshot (no mixing is done).</summary>
         public float transitionTime { get; private set; }
 
-        public void TransitionTo(float timeToReach)
-        {
-            Current = this;
-            transitionTime = timeToReach;
-        }
+        public void TransitionTo(float timeToReach) { transitionTime = timeToReach; }
     }
 }

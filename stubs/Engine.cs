@@ -35,7 +35,7 @@ namespace UnityEngine
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component).gameObject;
             var map = new Dictionary<Object, Object>();
-            GameObject copy = Engine.CloneTree(source, null, map);
+            Engine.CloneTree(source, null, map);
             Engine.FixReferences(map);
             Engine.AwakeAll(map.Values.OfType<Component>().ToList());
             return (T)map[original];
@@ -59,7 +59,7 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            foreach (GameObject go in Engine.LiveObjects())
+            foreach (GameObject go in Engine.SceneObjects())
                 foreach (Component c in go.components)
                     if (type.IsInstanceOfType(c) && c) return c;
             return null;
@@ -152,7 +152,7 @@ namespace UnityEngine
         // Active objects of the scene and of DontDestroyOnLoad; prefab assets are not searched.
         public static GameObject Find(string name)
         {
-            return Engine.LiveObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
+            return Engine.SceneObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
         }
     }
 
@@ -316,8 +316,6 @@ namespace UnityEngine
         /// <summary>Every object of the loaded scenes, DontDestroyOnLoad ones included.</summary>
         public static List<GameObject> SceneObjects() { return objects.Where(go => !go.destroyed).ToList(); }
 
-        internal static IEnumerable<GameObject> LiveObjects() { return objects.Where(go => !go.destroyed).ToList(); }
-
         internal static void RequestScene(int index)
         {
             if (CurrentScene < 0) LoadNow(index);
@@ -391,7 +389,7 @@ namespace UnityEngine
             Time.frameCount++;
             Time.time += Time.deltaTime;
 
-            List<MonoBehaviour> behaviours = LiveObjects().Where(go => go.activeInHierarchy && !go.isAsset)
+            List<MonoBehaviour> behaviours = SceneObjects().Where(go => go.activeInHierarchy && !go.isAsset)
                 .SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
             foreach (MonoBehaviour b in behaviours)
             {

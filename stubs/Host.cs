@@ -108,7 +108,7 @@ namespace UnityEngine
             get
             {
                 Camera found = null;
-                foreach (GameObject go in Engine.LiveObjects())
+                foreach (GameObject go in Engine.SceneObjects())
                 {
                     Camera c = go.GetComponent<Camera>();
                     if (c != null && go.activeInHierarchy && (found == null || go.tag == "MainCamera")) found = c;
@@ -165,7 +165,7 @@ namespace UnityEngine
             float length = direction.magnitude;
             Vector2 dir = length > 0 ? direction * (1 / length) : Vector2.zero;
             float reach = length > 0 ? distance : 0;
-            foreach (GameObject go in Engine.LiveObjects())
+            foreach (GameObject go in Engine.SceneObjects())
             {
                 BoxCollider2D box = go.GetComponent<BoxCollider2D>();
                 if (box == null || !box.enabled || !go.activeInHierarchy || go.isAsset) continue;
