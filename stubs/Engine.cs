@@ -119,12 +119,7 @@ namespace UnityEngine
 
         public void SetActive(bool value) { activeSelfValue = value; }
 
-        public T GetComponent<T>() where T : Component
-        {
-            foreach (Component c in components)
-                if (c is T found && !c.destroyed) return found;
-            return null;
-        }
+        public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
         public Component GetComponent(Type type)
         {

@@ -75,14 +75,6 @@ public static class LeanTween
         return tween;
     }
 
-    private static Graphic UIGraphic(GameObject go) { return go.GetComponent<Graphic>(); }
-
-    private static LTDescr ColorTween(GameObject go, Func<Color> get, Action<Color> set, Color to, float time)
-    {
-        Color from = default(Color);
-        return Add(go, time, () => { from = get(); return Vector3.zero; }, v => set(Color.Lerp(from, to, v.x)), new Vector3(1, 0, 0));
-    }
-
     private static LTDescr AlphaTween(GameObject go, Func<Color> get, Action<Color> set, float to, float time)
     {
         return Axis(go, () => get().a, v => { Color c = get(); c.a = v; set(c); }, to, time);
@@ -93,7 +85,7 @@ public static class LeanTween
     {
         SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
         if (renderer != null) return AlphaTween(go, () => renderer.color, c => renderer.color = c, to, time);
-        Graphic graphic = UIGraphic(go);
+        Graphic graphic = go.GetComponent<Graphic>();
         return AlphaTween(go, () => graphic != null ? graphic.color : Color.white, c => { if (graphic != null) graphic.color = c; }, to, time);
     }
 
@@ -112,8 +104,9 @@ public static class LeanTween
 
     public static LTDescr color(RectTransform rect, Color to, float time)
     {
-        Graphic graphic = UIGraphic(rect.gameObject);
-        return ColorTween(rect.gameObject, () => graphic.color, c => graphic.color = c, to, time);
+        Graphic graphic = rect.GetComponent<Graphic>();
+        Color from = default(Color);
+        return Axis(rect.gameObject, () => { from = graphic.color; return 0; }, v => graphic.color = Color.Lerp(from, to, v), 1, time);
     }
 
     public static LTDescr scale(GameObject go, Vector3 to, float time)
