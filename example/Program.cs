@@ -16,6 +16,7 @@ public static class Host
     public static void Main(string[] args)
     {
         Start(args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 0);
+        Engine.Frame(); // the first frame runs before the user can type
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
             Console.Write(Execute(line));
@@ -119,6 +120,8 @@ public static class Host
         if (toggle != null && toggle.interactable) toggle.isOn = !toggle.isOn;
     }
 
+    private static bool IsTile(GameObject go) { return go.tag == "Tile" || go.GetComponent<EditorTile>() != null; }
+
     public static string Show()
     {
         var output = new StringBuilder();
@@ -133,13 +136,34 @@ public static class Host
             Text text = go.GetComponent<Text>();
             if (text != null) output.AppendLine("text " + go.name + ": " + text.text);
         }
+        foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy && !IsTile(g) && !(g.transform.parent != null && IsTile(g.transform.parent.gameObject))))
+        {
+            Image image = go.GetComponent<Image>();
+            SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
+            Sprite sprite = image != null ? image.sprite : renderer?.sprite;
+            Color color = image != null ? image.color : renderer != null ? renderer.color : Color.white;
+            if ((image != null || renderer != null) && (sprite != null || color != Color.white))
+                output.AppendLine("image " + go.name + ": " + (sprite == null ? "-" : sprite.name) + " " + color);
+        }
+        foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy))
+        {
+            InputField field = go.GetComponent<InputField>();
+            if (field != null) output.AppendLine("input " + go.name + ": " + field.text);
+        }
+        foreach (GameObject go in Engine.SceneObjects())
+        {
+            AudioSource source = go.GetComponent<AudioSource>();
+            if (source != null && source.isPlaying) output.AppendLine("sound " + go.name + ": " + source.clip.name);
+        }
+        Camera camera = Camera.main;
+        if (camera != null) output.AppendLine("camera " + camera.orthographicSize.ToString("0.00", CultureInfo.InvariantCulture) + " " + camera.transform.position);
         foreach (string name in new[] { "musicVolume", "soundEffectsVolume" })
             if (Scenes.Mixer.GetFloat(name, out float value)) output.AppendLine("mixer " + name + " = " + value.ToString("0.00", CultureInfo.InvariantCulture));
         var board = new char[15, 20];
         bool hasBoard = false;
         foreach (GameObject go in Engine.SceneObjects())
         {
-            if (go.tag != "Tile" && go.GetComponent<EditorTile>() == null) continue;
+            if (!IsTile(go)) continue;
             int x = (int)Math.Round(go.transform.position.x + 10), y = (int)Math.Round(go.transform.position.y + 7);
             if (x < 0 || y < 0 || x >= 20 || y >= 15) continue;
             Sprite sprite = go.GetComponent<SpriteRenderer>().sprite;

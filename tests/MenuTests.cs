@@ -36,6 +36,7 @@ public class MenuTests
         game.Start(1);
         Assert.True(Game.Shown("ProfileCreationPanel"));
         var select = Game.Find<Button>("SelectProfile");
+        Assert.False(select.interactable);
 
         game.Run("type NameInput Anna");
         Assert.False(select.interactable);
