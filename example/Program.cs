@@ -140,9 +140,10 @@ public static class Host
         {
             Image image = go.GetComponent<Image>();
             SpriteRenderer renderer = go.GetComponent<SpriteRenderer>();
-            Sprite sprite = image != null ? image.sprite : renderer?.sprite;
-            Color color = image != null ? image.color : renderer != null ? renderer.color : Color.white;
-            if ((image != null || renderer != null) && (sprite != null || color != Color.white))
+            if (image == null && renderer == null) continue;
+            Sprite sprite = image != null ? image.sprite : renderer.sprite;
+            Color color = image != null ? image.color : renderer.color;
+            if (sprite != null || color != Color.white)
                 output.AppendLine("image " + go.name + ": " + (sprite == null ? "-" : sprite.name) + " " + color);
         }
         foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy))
