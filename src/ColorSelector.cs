@@ -112,10 +112,10 @@ public class ColorSelector : MonoBehaviour
                 break;
             }
 
-            // Non-numeric text makes int.Parse throw.
-            int index = int.Parse(group.input.text);
-            // An out-of-range index is reset to 0 and the button keeps its previous color.
-            if (index >= palette.colors.Count)
+            int index;
+            // Text that is no number, or an index outside the palette, is reset to 0 and the button
+            // keeps its previous color.
+            if (!int.TryParse(group.input.text, out index) || index < 0 || index >= palette.colors.Count)
             {
                 group.input.text = "0";
                 continue;
@@ -131,8 +131,8 @@ public class ColorSelector : MonoBehaviour
 
     public void onNumberOfColorsChanged(string value)
     {
-        // Values above the number of groups make colorIndexGroups[index] throw.
-        numberOfColors = int.Parse(value);
+        // Values above the number of groups enable every group.
+        numberOfColors = System.Math.Min(int.Parse(value), colorIndexGroups.Count);
         resetGroup();
         
         for (int index = 0; index < numberOfColors; index++)
@@ -141,8 +141,8 @@ public class ColorSelector : MonoBehaviour
             group.input.interactable = true;
             group.button.interactable = true;
 
-            int paletteIndex = int.Parse(group.input.text);
-            if (paletteIndex >= palette.colors.Count)
+            int paletteIndex;
+            if (!int.TryParse(group.input.text, out paletteIndex) || paletteIndex < 0 || paletteIndex >= palette.colors.Count)
             {
                 group.input.text = "0";
                 continue;

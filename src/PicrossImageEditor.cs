@@ -83,6 +83,10 @@ public class PicrossImageEditor : MonoBehaviour
     public void onLoadImage()
     {
         TextAsset picrossFile = Resources.Load<TextAsset>(RESOURCE_PATH + nameInput.text);
+        if(picrossFile == null)
+        {
+            return;
+        }
         PicrossImage image = PicrossImage.Load(picrossFile);
         // Clear before raising the event, because the event triggers a recolor of non-empty tiles
         // with the new palette.
@@ -113,6 +117,11 @@ public class PicrossImageEditor : MonoBehaviour
     /// </summary>
     public void onSaveImage()
     {
+        if(colorSelection == null)
+        {
+            return;
+        }
+
         //Create new Picross Image
         PicrossImage image = new PicrossImage();
 

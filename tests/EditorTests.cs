@@ -53,5 +53,11 @@ public class EditorTests
         game.Run("type SlotIndex0 99");
         Assert.Equal("0", Game.Find<InputField>("SlotIndex0").text);
         Assert.Equal(Palette(0), TileColor(5, 6));
+        game.Run("type SlotIndex0 -1\ntype SlotIndex1 x");
+        Assert.Equal(new[] { "0", "0" }, new[] { "SlotIndex0", "SlotIndex1" }.Select(n => Game.Find<InputField>(n).text));
+
+        game.Run("type SlotIndex3 -2");
+        Assert.Empty(game.Run("type NumberOfColors 12"));
+        Assert.Equal("0", Game.Find<InputField>("SlotIndex3").text);
     }
 }

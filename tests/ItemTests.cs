@@ -39,11 +39,11 @@ public class ItemTests
     }
 
     [Fact]
-    public void TheBombRevealsA3x3BlockClippedAtTheEdgeAndTheCanAWholeRowSettledOnEveryLayer()
+    public void TheBombRevealsA3x3BlockKeptInsideTheEdgeAndTheCanAWholeRowSettledOnEveryLayer()
     {
         using var game = Level(2, items: 1);
         game.Run(Use("Bomb", 0, 0));
-        Assert.Equal(new[] { 'f', 'f', 'e' }, new[] { Cell(0, 0), Cell(1, 0), Cell(2, 0) });
+        Assert.Equal(new[] { 'f', 'f', 'f', 'e' }, new[] { Cell(0, 0), Cell(1, 0), Cell(2, 0), Cell(3, 0) });
         Assert.Equal(new[] { 1, 0, 1 }, Counts());
 
         game.Run(Use("Can", 5, 0) + "\nwait 1");

@@ -110,8 +110,8 @@ namespace Picross
                 roughPosition = Camera.main.WorldToScreenPoint(new Vector3(10, positionIndex - GameboardSize.HEIGHT / 2, 0));
             }
 
-            // Spacing in pixels per world unit: screen height over the view's world height. Both
-            // lines use the same formula with different divisors; only width is used.
+            // Spacing in pixels per world unit: screen height over the view's world height, with
+            // different divisors for rows (width) and columns (height).
             float width = Screen.height / (Camera.main.orthographicSize * 2) / 1.6f;
             float height = Screen.height / (Camera.main.orthographicSize * 2) / 1.5f;
 
@@ -120,7 +120,7 @@ namespace Picross
             {
                 // Later runs in a column stack upward and runs in a row go right, one spacing step
                 // per clusterIndex.
-                position = new Vector3(roughPosition.x, roughPosition.y + clusterIndex * width, 0);
+                position = new Vector3(roughPosition.x, roughPosition.y + clusterIndex * height, 0);
             }
             else
             {

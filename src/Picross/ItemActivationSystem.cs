@@ -108,12 +108,14 @@ namespace Picross
         private void calculateBombPosition()
         {
             int activeLayer = LayerSystem.SelectedLayer;
+            // The centre is kept inside the puzzle, as the placement shadow is.
+            centerPosition.x = Mathf.Clamp(centerPosition.x, 1, 18);
+            centerPosition.y = Mathf.Clamp(centerPosition.y, 1, 13);
             for (int i = 0; i < 20; i++)
             {
                 for (int j = 0; j < 15; j++)
                 {
-                    // Picks the 3 by 3 block around the centre; tiles outside the 20 by 15 grid
-                    // are never visited, so edge bombs hit fewer tiles.
+                    // Picks the 3 by 3 block around the centre.
                     if (Mathf.Abs(centerPosition.x - i) > 1)
                         continue;
                     if (Mathf.Abs(centerPosition.y - j) > 1)

@@ -10,6 +10,7 @@ namespace Picross
 	public class PanelAnimationSystem : BaseSystem
 	{
 		private static PanelAnimationSystem instance;
+		private static readonly HashSet<GameObject> closingPanels = new HashSet<GameObject>();
 
 		protected override void initialize() {
 			if (instance == null) {
@@ -19,6 +20,7 @@ namespace Picross
 
 		public static void ShowPanel(GameObject panel, float time) {
 			panel.SetActive(true);
+			closingPanels.Remove(panel);
 			// Cancels any running fade so a show and a hide cannot fight over alpha.
 			LeanTween.cancel(panel);
 			LeanTween.alphaCanvas(panel.GetComponent<CanvasGroup>(), 1, time);
@@ -27,14 +29,15 @@ namespace Picross
 		public static void HidePanel(GameObject panel, float time) {
 			LeanTween.cancel(panel);
 			LeanTween.alphaCanvas(panel.GetComponent<CanvasGroup>(), 0f, time);
-			// Deactivates the panel after the fade ends; ShowPanel during that wait cancels the
-			// tween but not this coroutine.
+			// Deactivates the panel after the fade ends, unless ShowPanel shows it again meanwhile.
+			closingPanels.Add(panel);
 			instance.StartCoroutine(instance.closingCoroutine(panel, time));
 		}
 
 		private IEnumerator closingCoroutine(GameObject panel, float time) {
 			yield return new WaitForSeconds(time);
-			panel.SetActive(false);
+			if (closingPanels.Remove(panel))
+				panel.SetActive(false);
 		}
 	}
 }
