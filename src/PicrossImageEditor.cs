@@ -8,8 +8,8 @@ public class PicrossImageEditor : MonoBehaviour
     public delegate void PicrossImageAction(PicrossImage image);
     public static event PicrossImageAction OnPicrossImageLoaded;
 
-    private const int GRID_WIDTH = 20;
-    private const int GRID_HEIGHT = 15;
+    private const int GRID_WIDTH = Const.BOARD_WIDTH;
+    private const int GRID_HEIGHT = Const.BOARD_HEIGHT;
     /// <summary>
     /// Save writes to the asset folder, while loading goes through Resources, which sees the same
     /// files under RESOURCE_PATH.

@@ -21,10 +21,10 @@ namespace Picross{
 
 				// Rows before columns, so a layer's row clusters precede its column clusters in
 				// the list.
-				for(int y = 0; y < 15; ++y){
+				for(int y = 0; y < Const.BOARD_HEIGHT; ++y){
 					addRowClusters(y, i);
 				}
-				for(int x = 0; x < 20; ++x){
+				for(int x = 0; x < Const.BOARD_WIDTH; ++x){
 					addColumnClusters(x, i);
 				}
 			}
@@ -39,7 +39,7 @@ namespace Picross{
 			int start = 0;
 			// Counts runs from the left or top within one line, starting at 0.
 			int clusterIndex = 0;
-			for(int x = 0; x < 20; ++x){
+			for(int x = 0; x < Const.BOARD_WIDTH; ++x){
 				int? pixelLayer = solution.getPixelLayer(x,row);
 				bool filledPixel = false;
 				if(pixelLayer.HasValue && pixelLayer.Value == layer) {filledPixel = true;}
@@ -60,7 +60,7 @@ namespace Picross{
 			}
 			// A run that reaches the edge has no closing empty cell and ends at column 19.
 			if(readingCluster){
-				Cluster cluster = new Cluster(row, false, layer, clusterIndex, start, 19);
+				Cluster cluster = new Cluster(row, false, layer, clusterIndex, start, Const.BOARD_WIDTH - 1);
 				clusters.Add(cluster);
 			}
 		}
@@ -69,7 +69,7 @@ namespace Picross{
 			bool readingCluster = false;
 			int start = 0;
 			int clusterIndex = 0;
-			for(int y = 0; y < 15; ++y){
+			for(int y = 0; y < Const.BOARD_HEIGHT; ++y){
 				int? pixelLayer = solution.getPixelLayer(column,y);
 				bool filledPixel = false;
 				if(pixelLayer.HasValue && pixelLayer.Value == layer) {filledPixel = true;}
@@ -89,7 +89,7 @@ namespace Picross{
 			}
 			if(readingCluster){
 				// A run reaching the bottom edge ends at row 14.
-				Cluster cluster = new Cluster(column, true, layer, clusterIndex, start, 14);
+				Cluster cluster = new Cluster(column, true, layer, clusterIndex, start, Const.BOARD_HEIGHT - 1);
 				clusters.Add(cluster);
 			}
 		}
@@ -118,7 +118,7 @@ namespace Picross{
 			
 			//Exploring from bottom
 			isSeparated = true;
-			for(int index = 14; index >= cluster.startingIndex; --index){
+			for(int index = Const.BOARD_HEIGHT - 1; index >= cluster.startingIndex; --index){
 				if(!exploration.isExploredOrRevealed(cluster.positionIndex, index, cluster.layer)){
 					isSeparated = false;
 				}
@@ -145,7 +145,7 @@ namespace Picross{
 			
 			//Exploring from right
 			isSeparated = true;
-			for(int index = 19; index >= cluster.startingIndex; --index){
+			for(int index = Const.BOARD_WIDTH - 1; index >= cluster.startingIndex; --index){
 				if(!exploration.isExploredOrRevealed(index, cluster.positionIndex, cluster.layer)){
 					isSeparated = false;
 				}

@@ -65,10 +65,10 @@ namespace Picross
             // does.
             for (int i = 0; i < solution.getLayerCount(); i++)
             {
-                for (int j = 0; j < SystemSettings.GAMEBOARD_ROW_COUNT; j++)
+                for (int j = 0; j < Const.BOARD_HEIGHT; j++)
                     addRowClusters(j, i);
 
-                for (int j = 0; j < SystemSettings.GAMEBOARD_COLUMN_COUNT; j++)
+                for (int j = 0; j < Const.BOARD_WIDTH; j++)
                     addColumnClusters(j, i);
             }
         }
@@ -85,7 +85,7 @@ namespace Picross
             int clusterStarting = 0;
             int clusterIndex = 0;
 
-            for(int column = 0; column < SystemSettings.GAMEBOARD_COLUMN_COUNT; column++)
+            for(int column = 0; column < Const.BOARD_WIDTH; column++)
             {
                 // A null pixel is empty in every layer.
                 int? pixel = solution.getPixelLayer(column, row);
@@ -119,7 +119,7 @@ namespace Picross
             // A run reaching the last column has no breaking cell, so it is closed here.
             if(readingCluster)
             {
-                Cluster cluster = new Cluster(row, false, layer, clusterIndex, clusterStarting, SystemSettings.GAMEBOARD_COLUMN_COUNT - 1);
+                Cluster cluster = new Cluster(row, false, layer, clusterIndex, clusterStarting, Const.BOARD_WIDTH - 1);
                 clusters.Add(cluster);
             }
         }
@@ -131,7 +131,7 @@ namespace Picross
             int clusterStarting = 0;
             int clusterIndex = 0;
 
-            for (int row = 0; row < SystemSettings.GAMEBOARD_ROW_COUNT; row++)
+            for (int row = 0; row < Const.BOARD_HEIGHT; row++)
             {
                 int? pixel = solution.getPixelLayer(column, row);
 
@@ -163,7 +163,7 @@ namespace Picross
             if (readingCluster)
             {
                 // A run reaching the last row is closed here for the same reason.
-                Cluster cluster = new Cluster(column, true, layer, clusterIndex, clusterStarting, SystemSettings.GAMEBOARD_ROW_COUNT - 1);
+                Cluster cluster = new Cluster(column, true, layer, clusterIndex, clusterStarting, Const.BOARD_HEIGHT - 1);
                 clusters.Add(cluster);
             }
         }
@@ -177,10 +177,10 @@ namespace Picross
 
             for (int i = 0; i < solution.getLayerCount(); i++)
             {
-                for (int j = 0; j < SystemSettings.GAMEBOARD_ROW_COUNT; j++)
+                for (int j = 0; j < Const.BOARD_HEIGHT; j++)
                     addRowMarkedClusters(j, i);
 
-                for (int j = 0; j < SystemSettings.GAMEBOARD_COLUMN_COUNT; j++)
+                for (int j = 0; j < Const.BOARD_WIDTH; j++)
                     addColumnMarkedClusters(j, i);
             }
         }
@@ -192,7 +192,7 @@ namespace Picross
             int clusterStarting = 0;
             int clusterIndex = 0;
 
-            for (int column = 0; column < SystemSettings.GAMEBOARD_COLUMN_COUNT; column++)
+            for (int column = 0; column < Const.BOARD_WIDTH; column++)
             {
                 ExplorationSystem_Puzzle.ExploredState state = exploration.getExploredStatus(column, row, layer);
 
@@ -220,7 +220,7 @@ namespace Picross
 
             if (readingCluster)
             {
-                Cluster cluster = new Cluster(row, false, layer, clusterIndex, clusterStarting, SystemSettings.GAMEBOARD_COLUMN_COUNT - 1);
+                Cluster cluster = new Cluster(row, false, layer, clusterIndex, clusterStarting, Const.BOARD_WIDTH - 1);
                 markedClusters.Add(cluster);
             }
         }
@@ -232,7 +232,7 @@ namespace Picross
             int clusterStarting = 0;
             int clusterIndex = 0;
 
-            for (int row = 0; row < SystemSettings.GAMEBOARD_ROW_COUNT; row++)
+            for (int row = 0; row < Const.BOARD_HEIGHT; row++)
             {
                 ExplorationSystem_Puzzle.ExploredState state = exploration.getExploredStatus(column, row, layer);
 
@@ -259,7 +259,7 @@ namespace Picross
 
             if (readingCluster)
             {
-                Cluster cluster = new Cluster(column, true, layer, clusterIndex, clusterStarting, SystemSettings.GAMEBOARD_ROW_COUNT - 1);
+                Cluster cluster = new Cluster(column, true, layer, clusterIndex, clusterStarting, Const.BOARD_HEIGHT - 1);
                 markedClusters.Add(cluster);
             }
         }

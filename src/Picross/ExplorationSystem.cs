@@ -62,8 +62,8 @@ namespace Picross{
 		}
 
 		public bool isLayerExplored(int layer){
-			for(int x = 0; x < 20; ++x){
-				for(int y = 0; y < 15; ++y){
+			for(int x = 0; x < Const.BOARD_WIDTH; ++x){
+				for(int y = 0; y < Const.BOARD_HEIGHT; ++y){
 					if(!layers[layer].explored[x, y]){
 						return false;
 					}
@@ -73,7 +73,7 @@ namespace Picross{
 		}
 
 		public bool isRowExplored(int row, int layer){
-			for(int x = 0; x < 20; ++x){
+			for(int x = 0; x < Const.BOARD_WIDTH; ++x){
 				if(!isExplored(x, row, layer)){
 					return false;
 				}
@@ -82,7 +82,7 @@ namespace Picross{
 		}
 
 		public bool isColumnExplored(int column, int layer){
-			for(int y = 0; y < 15; ++y){
+			for(int y = 0; y < Const.BOARD_HEIGHT; ++y){
 				if(!isExplored(column, y, layer)){
 					return false;
 				}
@@ -114,10 +114,10 @@ namespace Picross{
 
 		private void revealExploredRowsAndColumns(){
 			for(int i = 0; i < solution.getLayerCount(); ++i){
-				for(int x = 0; x < 20; ++x){
+				for(int x = 0; x < Const.BOARD_WIDTH; ++x){
 					revealExploredColumn(x, i);
 				}
-				for(int y = 0; y < 15; ++y){
+				for(int y = 0; y < Const.BOARD_HEIGHT; ++y){
 					revealExploredRow(y, i);
 				}
 			}
@@ -130,7 +130,7 @@ namespace Picross{
 			bool hasToReveal = true;
 
 			Color color = solution.getLayerColor(layer);
-			for(int y = 0; y < 15; ++y){
+			for(int y = 0; y < Const.BOARD_HEIGHT; ++y){
 				Color? pixelColor = solution.getPixelColor(x, y);
 				if(!pixelColor.HasValue){continue;}
 				// Matches by colour, so two layers with equal colours would count each other's
@@ -143,7 +143,7 @@ namespace Picross{
 			
 			if(!hasToReveal){return;}
 
-			for(int y = 0; y < 15; ++y){
+			for(int y = 0; y < Const.BOARD_HEIGHT; ++y){
 				layers[layer].explored[x, y] = true;
 			}
 		}
@@ -151,7 +151,7 @@ namespace Picross{
 			bool hasToReveal = true;
 
 			Color color = solution.getLayerColor(layer);
-			for(int x = 0; x < 20; ++x){
+			for(int x = 0; x < Const.BOARD_WIDTH; ++x){
 				Color? pixelColor = solution.getPixelColor(x, y);
 				if(!pixelColor.HasValue){continue;}
 				if(color != pixelColor.Value){continue;}
@@ -162,7 +162,7 @@ namespace Picross{
 
 			if(!hasToReveal){return;}
 
-			for(int x = 0; x < 20; ++x){
+			for(int x = 0; x < Const.BOARD_WIDTH; ++x){
 				layers[layer].explored[x, y] = true;
 			}
 		}
@@ -170,10 +170,10 @@ namespace Picross{
 		private class LayerExplorationState{
 			public bool[,] explored;
 			public LayerExplorationState(){
-				explored = new bool[20,15];
+				explored = new bool[Const.BOARD_WIDTH,Const.BOARD_HEIGHT];
 
-				for(int x = 0; x < 20; ++x){
-					for(int y = 0; y < 15; ++y){
+				for(int x = 0; x < Const.BOARD_WIDTH; ++x){
+					for(int y = 0; y < Const.BOARD_HEIGHT; ++y){
 						explored[x,y] = false;
 					}
 				}

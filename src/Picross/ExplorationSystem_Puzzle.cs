@@ -24,18 +24,18 @@ namespace Picross
 
         private class LayerExplorationState
         {
-            public ExploredState[,] explored = new ExploredState[GameboardSize.WIDTH, GameboardSize.HEIGHT];
+            public ExploredState[,] explored = new ExploredState[Const.BOARD_WIDTH, Const.BOARD_HEIGHT];
             /// <summary>
             /// This per-layer copy is never read; the system-wide exploredLayers field holds the
             /// owning layer.
             /// </summary>
-            public int[,] exploredLayers = new int[GameboardSize.WIDTH, GameboardSize.HEIGHT];
+            public int[,] exploredLayers = new int[Const.BOARD_WIDTH, Const.BOARD_HEIGHT];
 
             public LayerExplorationState()
             {
-                for (int i = 0; i < GameboardSize.WIDTH; i++)
+                for (int i = 0; i < Const.BOARD_WIDTH; i++)
                 {
-                    for (int j = 0; j < GameboardSize.HEIGHT; j++)
+                    for (int j = 0; j < Const.BOARD_HEIGHT; j++)
                     {
                         explored[i, j] = ExploredState.NOT_EXPLORED;
                     }
@@ -62,10 +62,10 @@ namespace Picross
         /// </summary>
         override protected void initialize()
         {
-            exploredLayers = new int[GameboardSize.WIDTH, GameboardSize.HEIGHT];
-            for (int i = 0; i < GameboardSize.WIDTH; i++)
+            exploredLayers = new int[Const.BOARD_WIDTH, Const.BOARD_HEIGHT];
+            for (int i = 0; i < Const.BOARD_WIDTH; i++)
             {
-                for (int j = 0; j < GameboardSize.HEIGHT; j++)
+                for (int j = 0; j < Const.BOARD_HEIGHT; j++)
                 {
                     exploredLayers[i, j] = EMPTY_BUTTON;
                 }
@@ -216,11 +216,11 @@ namespace Picross
         {
             for (int layer = 0; layer < solution.getLayerCount(); layer++)
             {
-                for (int i = 0; i < GameboardSize.WIDTH; i++)
+                for (int i = 0; i < Const.BOARD_WIDTH; i++)
                 {
                     exploreEmptyColumn(i, layer);
                 }
-                for (int j = 0; j < GameboardSize.HEIGHT; j++)
+                for (int j = 0; j < Const.BOARD_HEIGHT; j++)
                 {
                     exploreEmptyRow(j, layer);
                 }
@@ -234,7 +234,7 @@ namespace Picross
                 return;
             }
 
-            for (int y = 0; y < GameboardSize.HEIGHT; y++)
+            for (int y = 0; y < Const.BOARD_HEIGHT; y++)
             {
                 layers[layer].explored[x, y] = ExploredState.EXPLORED_EMPTY;
             }
@@ -248,7 +248,7 @@ namespace Picross
         {
             Color emptyLayer = solution.getLayerColor(layer);
             bool empty = true;
-            for (int j = 0; j < GameboardSize.HEIGHT; j++)
+            for (int j = 0; j < Const.BOARD_HEIGHT; j++)
             {
                 Color? color = solution.getPixelColor(x, j);
                 if (!color.HasValue)
@@ -271,7 +271,7 @@ namespace Picross
                 return;
             }
 
-            for (int x = 0; x < GameboardSize.WIDTH; x++)
+            for (int x = 0; x < Const.BOARD_WIDTH; x++)
             {
                 layers[layer].explored[x, y] = ExploredState.EXPLORED_EMPTY;
             }
@@ -284,7 +284,7 @@ namespace Picross
         {
             bool empty = true;
             Color emptyLayer = solution.getLayerColor(layer);
-            for (int i = 0; i < GameboardSize.WIDTH; i++)
+            for (int i = 0; i < Const.BOARD_WIDTH; i++)
             {
                 Color? color = solution.getPixelColor(i, y);
                 if (!color.HasValue)

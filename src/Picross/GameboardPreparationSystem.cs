@@ -43,9 +43,9 @@ namespace Picross
             int layer = LayerSystem.SelectedLayer;
             // The 20 by 15 size must match the board built in GameboardSystem, or setting a
             // missing tile fails.
-            for (int x = 0; x < 20; x++)
+            for (int x = 0; x < Const.BOARD_WIDTH; x++)
             {
-                for (int y = 0; y < 15; y++)
+                for (int y = 0; y < Const.BOARD_HEIGHT; y++)
                 {
                     initTile(x, y, layer);
                 }

@@ -42,9 +42,9 @@ namespace Picross
         private void prepareLayer()
         {
             int activeLayer = LayerSystem.SelectedLayer;
-            for(int i = 0; i < GameboardSize.WIDTH; i++)
+            for(int i = 0; i < Const.BOARD_WIDTH; i++)
             {
-                for(int j = 0; j < GameboardSize.HEIGHT; j++)
+                for(int j = 0; j < Const.BOARD_HEIGHT; j++)
                 {
                     initTile(i, j, activeLayer);
                 }

@@ -95,9 +95,9 @@ namespace Picross
 
         private void generateGameboard()
         {
-            for (int x = 0; x < 20; x++)
+            for (int x = 0; x < Const.BOARD_WIDTH; x++)
             {
-                for (int y = 0; y < 15; y++)
+                for (int y = 0; y < Const.BOARD_HEIGHT; y++)
                 {
                     GameObject created = UnityEngine.Object.Instantiate(tilePrefab);
                     created.name = "Tile[" + x + "," + y + "]";

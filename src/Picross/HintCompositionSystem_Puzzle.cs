@@ -102,12 +102,12 @@ namespace Picross
             if (column)
             {
                 // Column hints sit above the board at world y 8; the x offset centres the index,
-                // e.g. with WIDTH 10, column 0 maps to x -5 (integer division).
-                roughPosition = Camera.main.WorldToScreenPoint(new Vector3(positionIndex - GameboardSize.WIDTH / 2, 8, 0));
+                // e.g. with BOARD_WIDTH 20, column 0 maps to x -10 (integer division).
+                roughPosition = Camera.main.WorldToScreenPoint(new Vector3(positionIndex - Const.BOARD_WIDTH / 2, 8, 0));
             }
             else
             {
-                roughPosition = Camera.main.WorldToScreenPoint(new Vector3(10, positionIndex - GameboardSize.HEIGHT / 2, 0));
+                roughPosition = Camera.main.WorldToScreenPoint(new Vector3(10, positionIndex - Const.BOARD_HEIGHT / 2, 0));
             }
 
             // Spacing in pixels per world unit: screen height over the view's world height, with

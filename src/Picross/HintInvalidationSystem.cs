@@ -77,7 +77,7 @@ namespace Picross
 
             // The grid is assumed to be 15 rows by 20 columns; both loops and the maps depend on
             // these sizes.
-            for (int i = 0; i < 15; i++)
+            for (int i = 0; i < Const.BOARD_HEIGHT; i++)
             {
                 if (exploration.isRowExplored(i, currentLayer))
                     rowCompletitions.Add(i, true);
@@ -86,7 +86,7 @@ namespace Picross
             }
 
             // add all columns
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < Const.BOARD_WIDTH; i++)
             {
                 if (exploration.isColumnExplored(i, currentLayer))
                     columnCompletitions.Add(i, true);
@@ -104,7 +104,7 @@ namespace Picross
             bool changedState = false;
 
             // Look for new completed rows
-            for (int i = 0; i < 15; i++)
+            for (int i = 0; i < Const.BOARD_HEIGHT; i++)
             {
                 if (rowCompletitions[i] == false)
                 {
@@ -117,7 +117,7 @@ namespace Picross
             }
 
             // look for new completed columns
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < Const.BOARD_WIDTH; i++)
             {
                 if (columnCompletitions[i] == false)
                 {

@@ -111,9 +111,9 @@ namespace Picross
             // The centre is kept inside the puzzle, as the placement shadow is.
             centerPosition.x = Mathf.Clamp(centerPosition.x, 1, 18);
             centerPosition.y = Mathf.Clamp(centerPosition.y, 1, 13);
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < Const.BOARD_WIDTH; i++)
             {
-                for (int j = 0; j < 15; j++)
+                for (int j = 0; j < Const.BOARD_HEIGHT; j++)
                 {
                     // Picks the 3 by 3 block around the centre.
                     if (Mathf.Abs(centerPosition.x - i) > 1)
@@ -131,7 +131,7 @@ namespace Picross
         private void calculateCanPosition()
         {
             int activeLayer = LayerSystem.SelectedLayer;
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < Const.BOARD_WIDTH; i++)
             {
                 // The can hits every unexplored tile of the centre row across all 20 columns.
                 if (exploration.isCompletlyExplored(i,

@@ -30,9 +30,9 @@ namespace Picross
         {
             // Returns at the first mismatch. Tiles with no solution pixel are never checked, so
             // stray marks there do not stop completion.
-            for (int i = 0; i < GameboardSize.WIDTH; i++)
+            for (int i = 0; i < Const.BOARD_WIDTH; i++)
             {
-                for (int j = 0; j < GameboardSize.HEIGHT; j++)
+                for (int j = 0; j < Const.BOARD_HEIGHT; j++)
                 {
                     int? layer = solution.getPixelLayer(i, j);
 

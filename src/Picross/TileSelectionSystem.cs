@@ -64,7 +64,7 @@ namespace Picross
             pooledBorders = new List<GameObject>();
             // Twenty borders are made up front; showSelectedTilesBorders takes from this list
             // without checking it is empty.
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < Const.BOARD_WIDTH; i++)
             {
                 GameObject border = Instantiate(borderPrefab);
                 border.SetActive(false);

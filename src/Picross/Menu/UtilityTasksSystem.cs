@@ -57,11 +57,11 @@ namespace Picross.Menu
 				PicrossImage currentImage = PicrossImage.Load(imageAssets[i]);
 				// Thumbnails are 20x15, one texel per puzzle cell; pixel coordinates outside that
 				// range are not drawn.
-				var newTexture = new Texture2D(20, 15, TextureFormat.RGBA32, false);
+				var newTexture = new Texture2D(Const.BOARD_WIDTH, Const.BOARD_HEIGHT, TextureFormat.RGBA32, false);
 
-				for (int h = 0; h < 20; h++)
+				for (int h = 0; h < Const.BOARD_WIDTH; h++)
 				{
-					for (int v = 0; v < 15; v++)
+					for (int v = 0; v < Const.BOARD_HEIGHT; v++)
 					{
 						newTexture.SetPixel(h, v, Color.clear);
 					}
