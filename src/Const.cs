@@ -13,9 +13,6 @@ public class Const
 	public const string CURRENT_PROFILE_PREF = "currentProfile";
 	public const string CURRENT_GAME_ID_PREF = "currentGameId";
 
-	/// <summary>
-	/// Same key as the literal used in AudioMusicTrackSystem; both must stay in sync.
-	/// </summary>
 	public const string CURRENT_TRACK_PREF = "currentTrack";
 
 	public const string CURRENT_MUSIC_INDEX_PREF = "currentMusicIndex";

@@ -15,7 +15,7 @@ public class PicrossImageEditor : MonoBehaviour
     /// files under RESOURCE_PATH.
     /// </summary>
     protected const string IMAGE_FOLDER = "Assets/Resources/PicrossImages/";
-    protected const string RESOURCE_PATH = "PicrossImages/";
+    protected const string RESOURCE_PATH = Const.IMAGE_RESOURCE_PATH;
 
     public InputField nameInput;
     public InputField levelTitleInput;
@@ -172,9 +172,9 @@ public class PicrossImageEditor : MonoBehaviour
         }
 
         // Test play always writes edited.xml; PlayerPrefs "editorTest" tells scene 4 to use it.
-        image.Save("Assets/Resources/PicrossImages/edited.xml");
+        image.Save(IMAGE_FOLDER + "edited.xml");
         PlayerPrefs.SetInt("editorTest", 1);
-        SceneManager.LoadScene(4);
+        SceneManager.LoadScene(Const.PUZZLE_SCENE_INDEX);
     }
 
     private void setTileColorIndex(EditorTile tile, int index)

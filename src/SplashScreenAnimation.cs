@@ -20,6 +20,6 @@ public class SplashScreenAnimation : MonoBehaviour
 	{
 		// Waits 2 s so the 1.5 s logo fade finishes before scene 1 loads.
 		yield return new WaitForSeconds(2.0f);
-		SceneManager.LoadScene(1);
+		SceneManager.LoadScene(Const.MAIN_MENU_INDEX);
 	}
 }

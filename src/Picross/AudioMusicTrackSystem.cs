@@ -18,12 +18,12 @@ namespace Picross {
         protected override void initialize() {
 			// Restored index is reset to 0 below when the persistent music object has to be
 			// recreated, since nothing is then playing.
-			currentTrack = PlayerPrefs.GetInt("currentTrack", 0);
+			currentTrack = PlayerPrefs.GetInt(Const.CURRENT_TRACK_PREF, 0);
 
 			GameObject musicManager = GameObject.Find("MusicSource");
 			if (musicManager == null) {
 				currentTrack = 0;
-				PlayerPrefs.SetInt("currentTrack", 0);
+				PlayerPrefs.SetInt(Const.CURRENT_TRACK_PREF, 0);
 
 				musicManager = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("MusicSource"));
 				musicManager.name = "MusicSource";
@@ -77,7 +77,7 @@ namespace Picross {
 		public void PlayMusicClip(AudioClip clip) {
 			if (tracks[currentTrack].audioSource.isPlaying) {
 				currentTrack = GetNextTrack();
-				PlayerPrefs.SetInt("currentTrack", currentTrack);
+				PlayerPrefs.SetInt(Const.CURRENT_TRACK_PREF, currentTrack);
 				tracks[currentTrack].trackSnapshot.TransitionTo(15f);
 			}
 
@@ -91,7 +91,7 @@ namespace Picross {
 		public void PlayMusicClipImmidietly(AudioClip clip) {
 			if (tracks[currentTrack].audioSource.isPlaying) {
 				currentTrack = GetNextTrack();
-				PlayerPrefs.SetInt("currentTrack", currentTrack);
+				PlayerPrefs.SetInt(Const.CURRENT_TRACK_PREF, currentTrack);
 
 				tracks[currentTrack].trackSnapshot.TransitionTo(0f);
 			}

@@ -40,9 +40,9 @@ namespace Picross {
 			if (isMainMenu) {
 				// Entering the main menu restarts the playlist from the first song.
 				currentMusicIndex = 0;
-				PlayerPrefs.SetInt("currentMusicIndex", 0);
+				PlayerPrefs.SetInt(Const.CURRENT_MUSIC_INDEX_PREF, 0);
 			} else {
-				currentMusicIndex = PlayerPrefs.GetInt("currentMusicIndex", 0);						
+				currentMusicIndex = PlayerPrefs.GetInt(Const.CURRENT_MUSIC_INDEX_PREF, 0);						
 			}
 
 			musicTracks = GetComponent<AudioMusicTrackSystem>();
@@ -91,7 +91,7 @@ namespace Picross {
 				currentMusicIndex = 0;
 			}
 
-			PlayerPrefs.SetInt("currentMusicIndex", currentMusicIndex);
+			PlayerPrefs.SetInt(Const.CURRENT_MUSIC_INDEX_PREF, currentMusicIndex);
 
 			musicTracks.PlayMusicClip(palette.musicTracks[currentMusicIndex]);         
 		}

@@ -8,7 +8,7 @@ namespace Picross{
 
 		protected override void postInitialize(){
 			LevelRosterSystem roster = GetComponent<LevelRosterSystem>();
-			int level = PlayerPrefs.GetInt("levelToLoad");
+			int level = PlayerPrefs.GetInt(Const.LEVEL_TO_LOAD_PREF);
 			// Five levels per chapter, so level 12 uses chapter 2's background.
 			int levelChapter = level / 5;
 

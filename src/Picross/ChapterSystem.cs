@@ -45,7 +45,7 @@ namespace Picross
             // otherwise.
             systems.setFlag(Systems.Flag.CHAPTER_SELECTION, true);
             levels = GetComponent<LevelRosterSystem>();
-            string path = PlayerPrefs.GetString("currentProfile", string.Empty);
+            string path = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
             PlayerProfile profile = PlayerProfile.Load(path);
 
             // Every five solved levels unlock one more chapter; with 7 solved, chapters 0 and 1

@@ -38,8 +38,8 @@ namespace Picross
         {
             AudioSystem.PlayEffect(completedClip, 1f);
 
-            PlayerProfile profile = PlayerProfile.Load(PlayerPrefs.GetString("currentProfile"));
-            int currentLevel = PlayerPrefs.GetInt("levelToLoad");
+            PlayerProfile profile = PlayerProfile.Load(PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF));
+            int currentLevel = PlayerPrefs.GetInt(Const.LEVEL_TO_LOAD_PREF);
             string solutionName = GetComponent<SolutionImageSystem>().getSolutionName();
 
             // Progress only grows when the level just finished is the next unsolved one, so
@@ -59,36 +59,36 @@ namespace Picross
 
         public void onReturn()
         {
-            StartCoroutine(levelSwitchCoroutine(1));
+            StartCoroutine(levelSwitchCoroutine(Const.MAIN_MENU_INDEX));
         }
 
         public void onNext()
         {
             // Load Next Level
-            PlayerProfile profile = PlayerProfile.Load(PlayerPrefs.GetString("currentProfile"));
-            int currentLevel = PlayerPrefs.GetInt("levelToLoad");
+            PlayerProfile profile = PlayerProfile.Load(PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF));
+            int currentLevel = PlayerPrefs.GetInt(Const.LEVEL_TO_LOAD_PREF);
 
-            PlayerPrefs.SetInt("levelToLoad", currentLevel + 1);
+            PlayerPrefs.SetInt(Const.LEVEL_TO_LOAD_PREF, currentLevel + 1);
             PlayerPrefs.SetInt("editorTest", 0);
             // A fresh id marks the next level as a new game.
             string id = System.Guid.NewGuid().ToString("N");
-            PlayerPrefs.SetString("currentGameId", id);
+            PlayerPrefs.SetString(Const.CURRENT_GAME_ID_PREF, id);
 
             // Past level 99 scene 6 is loaded instead of a level scene; otherwise the puzzle flag
             // picks scene 4 or 3.
             if ((currentLevel + 1) > 99)
             {
-                StartCoroutine(levelSwitchCoroutine(6));
+                StartCoroutine(levelSwitchCoroutine(Const.VICTORY_SCENE_INDEX));
             }
             else
             {
                 if (!isPuzzle)
                 {
-                    StartCoroutine(levelSwitchCoroutine(3));
+                    StartCoroutine(levelSwitchCoroutine(Const.PLAY_SCENE_INDEX));
                 }
                 else
                 {
-                    StartCoroutine(levelSwitchCoroutine(4));
+                    StartCoroutine(levelSwitchCoroutine(Const.PUZZLE_SCENE_INDEX));
                 }
             }
         }

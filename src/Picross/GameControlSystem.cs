@@ -17,11 +17,11 @@ namespace Picross
             // Restart reloads the scene for this mode, 4 for puzzles and 3 otherwise.
             if (isPuzzle)
             {
-                StartCoroutine(levelSwitchCoroutine(4));
+                StartCoroutine(levelSwitchCoroutine(Const.PUZZLE_SCENE_INDEX));
             }
             else
             {
-                StartCoroutine(levelSwitchCoroutine(3));
+                StartCoroutine(levelSwitchCoroutine(Const.PLAY_SCENE_INDEX));
             }
         }
 
@@ -34,7 +34,7 @@ namespace Picross
 
         public void onExitButtonDown()
         {
-            StartCoroutine(levelSwitchCoroutine(1));
+            StartCoroutine(levelSwitchCoroutine(Const.MAIN_MENU_INDEX));
         }
 
         private void Update()

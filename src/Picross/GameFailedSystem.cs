@@ -35,13 +35,13 @@ namespace Picross
 
         public void onReturn()
         {
-            StartCoroutine(levelSwitchCoroutine(1));
+            StartCoroutine(levelSwitchCoroutine(Const.MAIN_MENU_INDEX));
         }
 
         public void onRestart()
         {
             // Restart always loads scene 3, whatever the level mode.
-            StartCoroutine(levelSwitchCoroutine(3));
+            StartCoroutine(levelSwitchCoroutine(Const.PLAY_SCENE_INDEX));
         }
 
         /// <summary>

@@ -16,9 +16,9 @@ namespace Picross
             systems.setFlag(Systems.Flag.GAME_IS_IDLE, true);
             systems.setFlag(Systems.Flag.ITEM_IS_BEING_ACTIVATED, false);
 
-            if (PlayerPrefs.GetInt("gameStarted") == 0)
+            if (PlayerPrefs.GetInt(Const.GAME_STARTED) == 0)
             {
-                PlayerPrefs.SetInt("gameStarted", 1);
+                PlayerPrefs.SetInt(Const.GAME_STARTED, 1);
             }
         }
 

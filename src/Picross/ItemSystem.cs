@@ -41,7 +41,7 @@ namespace Picross
         protected override void initialize()
         {
             // fetch player profile
-            string profileName = PlayerPrefs.GetString("currentProfile", string.Empty);
+            string profileName = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
             PlayerProfile profile = PlayerProfile.Load(profileName);
             setItemCount(Item.HAMMER, profile.hammerCount);
             setItemCount(Item.BOMB, profile.bombCount);
@@ -136,7 +136,7 @@ namespace Picross
 
             // Every count change reloads and saves the profile with all three counts, so the saved
             // counts always match the displayed ones.
-            string profileName = PlayerPrefs.GetString("currentProfile", string.Empty);
+            string profileName = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
             PlayerProfile profile = PlayerProfile.Load(profileName);
             profile.hammerCount = this.hammers;
             profile.bombCount = this.bombs;

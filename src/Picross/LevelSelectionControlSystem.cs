@@ -46,7 +46,7 @@ namespace Picross
             else if(systems.getFlag(Systems.Flag.CHAPTER_SELECTION))
             {
                 systems.setFlag(Systems.Flag.CHAPTER_SELECTION, false);
-                StartCoroutine(levelSwitchCoroutine(1));
+                StartCoroutine(levelSwitchCoroutine(Const.MAIN_MENU_INDEX));
             }
         }
         #endregion
@@ -58,12 +58,12 @@ namespace Picross
         /// </summary>
         private void onLevelSelectorDown()
         {
-            string profileName = PlayerPrefs.GetString("currentProfile", string.Empty);
+            string profileName = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
             PlayerProfile profile = PlayerProfile.Load(profileName);
             if (profile.gameMode == (int)PlayerProfile.GameMode.BRAIN_BREAKER)
-                StartCoroutine(levelSwitchCoroutine(4));
+                StartCoroutine(levelSwitchCoroutine(Const.PUZZLE_SCENE_INDEX));
             else
-                StartCoroutine(levelSwitchCoroutine(3));
+                StartCoroutine(levelSwitchCoroutine(Const.PLAY_SCENE_INDEX));
         }
 
         private IEnumerator levelSwitchCoroutine(int scene)

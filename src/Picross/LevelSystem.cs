@@ -93,7 +93,7 @@ namespace Picross
         #region Private methods
         private void initializePanel()
         {
-            string profileName = PlayerPrefs.GetString("currentProfile", string.Empty);
+            string profileName = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
             PlayerProfile profile = PlayerProfile.Load(profileName);
             int chapter = ChapterSystem.SelectedChapter;
             // Levels to solve in this chapter, at five per chapter: 12 solved in chapter 2 gives
@@ -211,7 +211,7 @@ namespace Picross
             systems.setFlag(Systems.Flag.LEVEL_SELECTION, false);
             // Overall level number: chapter 3, slot 4 gives 3 * 5 + 4 = 19.
             int realLevelNumber = ChapterSystem.SelectedChapter * 5 + index;
-            PlayerPrefs.SetInt("levelToLoad", realLevelNumber);
+            PlayerPrefs.SetInt(Const.LEVEL_TO_LOAD_PREF, realLevelNumber);
             LevelSelectionEvents.fireLevelSelectorDown();
         }
         #endregion

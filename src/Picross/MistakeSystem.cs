@@ -32,7 +32,7 @@ namespace Picross{
 		private PlayerProfile profile;
 
 		protected override void initialize(){
-			profile = PlayerProfile.Load(PlayerPrefs.GetString("currentProfile"));
+			profile = PlayerProfile.Load(PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF));
 			foreach(Image image in images){
 				image.color = hiddenColor;
 			}
@@ -46,7 +46,7 @@ namespace Picross{
 
 		private void addMistake(){
 			if(!SolverSystem.MistakeOccured){return;}
-			if(profile.gameMode == 0){
+			if(profile.gameMode == PlayerProfile.JURNEY_GAME_MODE){
 				// Four mistakes fill icons 0 to 3; the next one ends the game instead of
 				// animating.
 				if(mistakes < 4){

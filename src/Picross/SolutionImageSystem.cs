@@ -31,20 +31,20 @@ namespace Picross
             // A fixed level set in the inspector wins over both the editor test flag and the
             // chosen level index.
             if (loadFixedLevel)
-                currentLevel = Resources.Load<TextAsset>("PicrossImages/" + fixedLevelName);
+                currentLevel = Resources.Load<TextAsset>(Const.IMAGE_RESOURCE_PATH + fixedLevelName);
             else
             {
                 // Check if we are testing editor edited level or just playing game
                 if (PlayerPrefs.GetInt("editorTest") == 1)
                 {
                     path = "edited";
-                    currentLevel = Resources.Load<TextAsset>("PicrossImages/" + path);
+                    currentLevel = Resources.Load<TextAsset>(Const.IMAGE_RESOURCE_PATH + path);
                 }
                 else
                 {
                     // Grabing the consumable level
-                    path = levels.getLevelName(PlayerPrefs.GetInt("levelToLoad")) ;
-                    currentLevel = Resources.Load<TextAsset>("PicrossImages/" + path);
+                    path = levels.getLevelName(PlayerPrefs.GetInt(Const.LEVEL_TO_LOAD_PREF)) ;
+                    currentLevel = Resources.Load<TextAsset>(Const.IMAGE_RESOURCE_PATH + path);
                 }
             }
 

@@ -41,7 +41,7 @@ namespace Picross
         private IEnumerator animationCoroutine()
         {
             // The profile decides whether the mistakes panel appears at all.
-            PlayerProfile profile = PlayerProfile.Load(PlayerPrefs.GetString("currentProfile"));
+            PlayerProfile profile = PlayerProfile.Load(PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF));
 
             yield return new WaitForSeconds(0.5f);
             showGameboard();

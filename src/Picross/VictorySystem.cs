@@ -9,7 +9,7 @@ namespace Picross
 	{
 		public void onReturnCallback()
 		{
-			StartCoroutine(levelSwitchCoroutine(1));
+			StartCoroutine(levelSwitchCoroutine(Const.MAIN_MENU_INDEX));
 		}
 
 		/// <summary>

@@ -18,7 +18,7 @@ namespace Picross.Menu
         {
             AudioSystem audio = GetComponent<AudioSystem>();
 
-            string previousProfile = PlayerPrefs.GetString("currentProfile", string.Empty);
+            string previousProfile = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
             // With no saved profile name, or a name whose profile no longer exists, the menu opens
             // profile creation.
             if(previousProfile.Equals(string.Empty))

@@ -50,12 +50,12 @@ namespace Picross.Menu
             int solvedCount = profile.solvedLevels;
             // Play resumes at the first unsolved level, since levels are solved in order; with 7
             // solved it loads level 7, zero-based.
-            PlayerPrefs.SetInt("levelToLoad", solvedCount);
+            PlayerPrefs.SetInt(Const.LEVEL_TO_LOAD_PREF, solvedCount);
             PlayerPrefs.SetInt("editorTest", 0);
             // A new id per play session, as 32 hex digits without dashes ("N" format).
             string gameId = System.Guid.NewGuid().ToString("N");
-            PlayerPrefs.SetString("currentGameId", gameId);
-            PlayerPrefs.SetInt("gameStarted", 0);
+            PlayerPrefs.SetString(Const.CURRENT_GAME_ID_PREF, gameId);
+            PlayerPrefs.SetInt(Const.GAME_STARTED, 0);
             StartCoroutine(transferRutine(true));
         }
 
@@ -103,7 +103,7 @@ namespace Picross.Menu
             // loads or the app quits.
             yield return new WaitForSeconds(1.0f);
             if(toGame)
-                SceneManager.LoadScene(5);
+                SceneManager.LoadScene(Const.LEVEL_SELECTION_SCENE_INDEX);
             else
                 Application.Quit();
         }

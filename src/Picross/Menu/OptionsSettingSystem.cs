@@ -70,7 +70,7 @@ namespace Picross.Menu
 		private void showPanel() {
 			PanelAnimationSystem.ShowPanel(optionsPanel, .2f);
 
-			string profileName = PlayerPrefs.GetString("currentProfile", string.Empty);
+			string profileName = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
 			profile = PlayerProfile.Load(profileName);
 
 			soundEffectSlider.value = profile.audioVolume;
@@ -81,15 +81,15 @@ namespace Picross.Menu
 			fullscreenToggle.isOn = Screen.fullScreen;
 
 			switch (profile.gameMode) {
-				case 0:
+				case PlayerProfile.JURNEY_GAME_MODE:
 					jurneyToggle.isOn = true;
 					break;
 
-				case 1:
+				case PlayerProfile.TEA_TIME_GAME_MODE:
 					teaTimeToggle.isOn = true;
 					break;
 
-				case 2:
+				case PlayerProfile.BRAIN_HEAT_MODE:
 					brainHeatToggle.isOn = true;
 					break;
 			}
@@ -122,22 +122,22 @@ namespace Picross.Menu
 		/// </summary>
 		public void onJurneyToggleChanged() {
 			if (jurneyToggle.isOn) {
-				profile.gameMode = 0;
-				turnOffOtherToggles(0);
+				profile.gameMode = PlayerProfile.JURNEY_GAME_MODE;
+				turnOffOtherToggles(PlayerProfile.JURNEY_GAME_MODE);
 			}
 		}
 
 		public void onTeaTimeToggleChanged() {
 			if (teaTimeToggle.isOn) {
-				profile.gameMode = 1;
-				turnOffOtherToggles(1);
+				profile.gameMode = PlayerProfile.TEA_TIME_GAME_MODE;
+				turnOffOtherToggles(PlayerProfile.TEA_TIME_GAME_MODE);
 			}
 		}
 
 		public void onBrainHeatToggleChanged() {
 			if (brainHeatToggle.isOn) {
-				profile.gameMode = 2;
-				turnOffOtherToggles(2);
+				profile.gameMode = PlayerProfile.BRAIN_HEAT_MODE;
+				turnOffOtherToggles(PlayerProfile.BRAIN_HEAT_MODE);
 			}
 		}
 
@@ -158,13 +158,13 @@ namespace Picross.Menu
 		}
 
 		private void turnOffOtherToggles(int mode) {
-			if (!mode.Equals(0)) {
+			if (!mode.Equals(PlayerProfile.JURNEY_GAME_MODE)) {
 				jurneyToggle.isOn = false;
 			}
-			if (!mode.Equals(1)) {
+			if (!mode.Equals(PlayerProfile.TEA_TIME_GAME_MODE)) {
 				teaTimeToggle.isOn = false;
 			}
-			if (!mode.Equals(2)) {
+			if (!mode.Equals(PlayerProfile.BRAIN_HEAT_MODE)) {
 				brainHeatToggle.isOn = false;
 			}
 		}

@@ -95,7 +95,7 @@ namespace Picross.Menu
         {
             // The new name becomes the current profile before the save, so the startup check finds
             // it next launch.
-            PlayerPrefs.SetString("currentProfile", nameInput.text);
+            PlayerPrefs.SetString(Const.CURRENT_PROFILE_PREF, nameInput.text);
 
             PlayerProfile profile = new PlayerProfile();
             profile.playerName = nameInput.text;

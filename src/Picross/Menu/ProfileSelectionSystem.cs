@@ -59,7 +59,7 @@ namespace Picross.Menu
 		{
 			// Reloads the profile named in PlayerPrefs, so a profile added or removed in a submenu
 			// is picked up when it closes.
-			var profileName = PlayerPrefs.GetString("currentProfile", string.Empty);
+			var profileName = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
 			selectedProfile = PlayerProfile.Load(profileName);
 			MainMenuEvents.fireProfileSelected();
 		}
@@ -99,7 +99,7 @@ namespace Picross.Menu
 			// cannot be left with no profile chosen.
 			if (!selectionPanel.activeSelf) return;
 
-			var profileName = PlayerPrefs.GetString("currentProfile", string.Empty);
+			var profileName = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
 			if(PlayerProfile.Exist(profileName))
 			{
 				selectedProfile = PlayerProfile.Load(profileName);
@@ -154,7 +154,7 @@ namespace Picross.Menu
 		private void onProfileSelected(int index)
 		{
 			var profileName = allProfiles[index];
-			PlayerPrefs.SetString("currentProfile", profileName);
+			PlayerPrefs.SetString(Const.CURRENT_PROFILE_PREF, profileName);
 			selectedProfile = PlayerProfile.Load(profileName);
 
 			MainMenuEvents.fireProfileSelected();

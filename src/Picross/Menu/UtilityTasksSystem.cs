@@ -40,7 +40,7 @@ namespace Picross.Menu
 		{
 			var table = new PicrossImageLookoutTable();
 
-			var imageAssets = Resources.LoadAll<TextAsset>("PicrossImages/");
+			var imageAssets = Resources.LoadAll<TextAsset>(Const.IMAGE_RESOURCE_PATH);
 			for (int i = 0; i < imageAssets.Length; i++)
 			{
 				table.images.Add(imageAssets[i].name);
@@ -51,7 +51,7 @@ namespace Picross.Menu
 		private void assambleImageThumbnails()
 		{
 			var palette = Resources.Load<PicrossPalette>("Palette");
-			var imageAssets = Resources.LoadAll<TextAsset>("PicrossImages/");
+			var imageAssets = Resources.LoadAll<TextAsset>(Const.IMAGE_RESOURCE_PATH);
 			for (int i = 0; i < imageAssets.Length; i++)
 			{
 				PicrossImage currentImage = PicrossImage.Load(imageAssets[i]);
