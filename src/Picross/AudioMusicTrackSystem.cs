@@ -25,7 +25,7 @@ namespace Picross {
 				currentTrack = 0;
 				PlayerPrefs.SetInt(Const.CURRENT_TRACK_PREF, 0);
 
-				musicManager = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("MusicSource"));
+				musicManager = GameObject.Instantiate(Resources.Load<GameObject>("MusicSource"));
 				musicManager.name = "MusicSource";
 
 				GameObject.DontDestroyOnLoad(musicManager);

@@ -119,7 +119,7 @@ namespace Picross {
 
 		public static void PlayEffect(AudioClip scrollHoverSound, float v = 1f)
 		{
-			GameObject soundEffectsSourceGameObject = ((GameObject) Instantiate(Resources.Load<GameObject>("SoundEffectSource")));
+			GameObject soundEffectsSourceGameObject = Instantiate(Resources.Load<GameObject>("SoundEffectSource"));
 			AudioSource soundEffectsSource = soundEffectsSourceGameObject.GetComponent<AudioSource>();
 			soundEffectsSource.clip = scrollHoverSound;
 			soundEffectsSource.volume = v;
@@ -137,7 +137,7 @@ namespace Picross {
 		/// </summary>
 		public static void PlayEffectDelayed(AudioClip scrollHoverSound, float v, float delay)
 		{
-			GameObject soundEffectsSourceGameObject = ((GameObject)Instantiate(Resources.Load<GameObject>("SoundEffectSource")));
+			GameObject soundEffectsSourceGameObject = Instantiate(Resources.Load<GameObject>("SoundEffectSource"));
 			AudioSource soundEffectsSource = soundEffectsSourceGameObject.GetComponent<AudioSource>();
 			soundEffectsSource.clip = scrollHoverSound;
 			soundEffectsSource.volume = v;

@@ -81,7 +81,7 @@ namespace Picross
         override protected void postInitialize()
         {
             layers = new List<LayerExplorationState>();
-            solution = (SolutionImageSystem)GetComponent<SolutionImageSystem>();
+            solution = GetComponent<SolutionImageSystem>();
             for (int i = 0; i < solution.getLayerCount(); i++)
             {
                 LayerExplorationState state = new LayerExplorationState();

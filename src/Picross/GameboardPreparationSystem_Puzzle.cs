@@ -19,9 +19,9 @@ namespace Picross
         override protected void initialize()
         {
             palette = Resources.Load<PicrossPalette>("Palette");
-            solution = (SolutionImageSystem)GetComponent<SolutionImageSystem>();
-            exploration = (ExplorationSystem_Puzzle)GetComponent<ExplorationSystem_Puzzle>();
-            gameboard = (GameboardSystem)GetComponent<GameboardSystem>();
+            solution = GetComponent<SolutionImageSystem>();
+            exploration = GetComponent<ExplorationSystem_Puzzle>();
+            gameboard = GetComponent<GameboardSystem>();
 
             // Whole board is redrawn on start, layer change and completion; single tiles are
             // redrawn mid-flip.
@@ -75,18 +75,16 @@ namespace Picross
             {
                 // Colour comes from the owning layer, not the viewed one, so a reserved tile shows
                 // the colour that claimed it.
-                Color? solutionColor = solution.getLayerColor(exploration.getExploredLayer(x, y));
+                Color solutionColor = solution.getLayerColor(exploration.getExploredLayer(x, y));
                 gameboard.setTileSprite(x, y, palette.lockedSprite);
-                // Value is read straight away; the getter returns a plain Color, so the nullable
-                // only wraps it.
-                gameboard.setTileColor(x, y, solutionColor.Value);
+                gameboard.setTileColor(x, y, solutionColor);
                 gameboard.setBorderVisibility(x, y, false);
             }else
             if(status == ExplorationSystem_Puzzle.ExploredState.MARKED_FULL)
             {
-                Color? solutionColor = solution.getLayerColor(exploration.getExploredLayer(x, y));
+                Color solutionColor = solution.getLayerColor(exploration.getExploredLayer(x, y));
                 gameboard.setTileSprite(x, y, palette.fullSprite);
-                gameboard.setTileColor(x, y, solutionColor.Value);
+                gameboard.setTileColor(x, y, solutionColor);
                 // Only the player's own full marks on this layer keep a border, which tells them
                 // apart from reserved tiles.
                 gameboard.setBorderVisibility(x, y, true);

@@ -30,10 +30,10 @@ namespace Picross
         {
             oreginalCameraPosition = Camera.main.transform.position;
 
-            hints = (HintSystem)GetComponent<HintSystem>();
-            clusters = (ClusterSystem_Puzzle)GetComponent<ClusterSystem_Puzzle>();
-            solution = (SolutionImageSystem)GetComponent<SolutionImageSystem>();
-            exploration = (ExplorationSystem)GetComponent<ExplorationSystem>();
+            hints = GetComponent<HintSystem>();
+            clusters = GetComponent<ClusterSystem_Puzzle>();
+            solution = GetComponent<SolutionImageSystem>();
+            exploration = GetComponent<ExplorationSystem>();
             palette = Resources.Load<PicrossPalette>("Palette");
 
             GameEvents.OnHintsInvalidated += composeNumberHints;

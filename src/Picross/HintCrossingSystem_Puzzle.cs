@@ -39,9 +39,9 @@ namespace Picross
         override protected void initialize()
         {
             alreadyCrossed = new List<Crossed>();
-            exploration = (ExplorationSystem)GetComponent<ExplorationSystem>();
-            clusters = (ClusterSystem_Puzzle)GetComponent<ClusterSystem_Puzzle>();
-            hints = (HintSystem)GetComponent<HintSystem>();
+            exploration = GetComponent<ExplorationSystem>();
+            clusters = GetComponent<ClusterSystem_Puzzle>();
+            hints = GetComponent<HintSystem>();
 
             GameEvents.OnHintsComposed += onHintsComposed;
             GameEvents.OnTileSolvingFinish += onSolvingFinish;

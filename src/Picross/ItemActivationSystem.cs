@@ -97,7 +97,6 @@ namespace Picross
         /* calculates all activated position when hammer is selected */
         private void calculateHammerPosition()
         {
-            int activeLayer = LayerSystem.SelectedLayer;
             // The hammer only hits its own tile, and only if that tile is not yet explored.
             if(!exploration.isCompletlyExplored((int)centerPosition.x,
                 (int)centerPosition.y))
@@ -107,7 +106,6 @@ namespace Picross
         /* calculates all activated position when bomb is selected */
         private void calculateBombPosition()
         {
-            int activeLayer = LayerSystem.SelectedLayer;
             // The centre is kept inside the puzzle, as the placement shadow is.
             centerPosition.x = Mathf.Clamp(centerPosition.x, 1, 18);
             centerPosition.y = Mathf.Clamp(centerPosition.y, 1, 13);
@@ -130,7 +128,6 @@ namespace Picross
         /* calculates all activated position when can is selected */
         private void calculateCanPosition()
         {
-            int activeLayer = LayerSystem.SelectedLayer;
             for (int i = 0; i < Const.BOARD_WIDTH; i++)
             {
                 // The can hits every unexplored tile of the centre row across all 20 columns.

@@ -88,7 +88,6 @@ namespace Picross
         private void CheckAllLayersCompletition()
         {
            completedLayers.Clear();
-           SolutionImageSystem solution = systems.GetComponent<SolutionImageSystem>();
 
            for (int i = 0; i < solution.getLayerCount(); i++) {
                // Layers already finished are skipped, so each one is reported as completed only

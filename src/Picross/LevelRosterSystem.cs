@@ -58,7 +58,7 @@ namespace Picross
 				levels = Resources.Load<LevelRoster>("LevelRoster");
 			}
 
-			int chapter = (int)level / 5; //5 levels per chapter
+			int chapter = level / 5; //5 levels per chapter
 			switch (level % 5) {
 				case 0:
 					return levels.chapters[chapter].level1Icon.name;

@@ -16,8 +16,8 @@ namespace Picross
 
         override protected void initialize()
         {
-            exploration = (ExplorationSystem_Puzzle)GetComponent<ExplorationSystem_Puzzle>();
-            solution = (SolutionImageSystem)GetComponent<SolutionImageSystem>();
+            exploration = GetComponent<ExplorationSystem_Puzzle>();
+            solution = GetComponent<SolutionImageSystem>();
             GameEvents.OnTileSolvingFinish += onTileSolvingFinish;
         }
 

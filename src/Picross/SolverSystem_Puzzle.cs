@@ -36,7 +36,7 @@ namespace Picross
 
         override protected void initialize()
         {
-            exploration = (ExplorationSystem_Puzzle)GetComponent<ExplorationSystem_Puzzle>();
+            exploration = GetComponent<ExplorationSystem_Puzzle>();
             GameEvents.OnTilesSelected += selectedTilesSolving;
         }
 

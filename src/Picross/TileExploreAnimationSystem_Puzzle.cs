@@ -21,7 +21,7 @@ namespace Picross
 
         override protected void initialize()
         {
-            gameBoard = (GameboardSystem)GetComponent<GameboardSystem>();
+            gameBoard = GetComponent<GameboardSystem>();
             GameEvents.OnTileExplored += onTileExplored;
         }
 
@@ -42,7 +42,7 @@ namespace Picross
             // Captured now, before the solver moves to the next tile during the wait.
             Vector2 position = SolverSystem_Puzzle.SolvedPosition;
             GameObject tile = gameBoard.getTile((int)position.x, (int)position.y);
-            GameObject effect = Instantiate(exploreEffectPrefab) as GameObject;
+            GameObject effect = Instantiate(exploreEffectPrefab);
             effect.transform.position = GameboardSystem.boardToWorldPosition(position);
             // The effect object is removed after 8 s whatever state it is in.
             Destroy(effect, 8);

@@ -147,8 +147,7 @@ namespace Picross
                     selectedTiles.Add(new SelectedTileInfo(hit.collider.gameObject));
             }
 
-            bool isSelectionCorrect = this.isSelectionCorrect();
-            if (!isSelectionCorrect)
+            if (!isSelectionCorrect())
             {
                 lastInputState = InputState.INCORECT_SELECTION_HOLDING;
                 clearSelection();

@@ -51,7 +51,7 @@ namespace Picross
 			icon.transform.localScale = Vector3.zero;
 			icon.transform.SetParent(actorsFolder);
 
-			var renderer = icon.AddComponent<SpriteRenderer>() as SpriteRenderer;
+			var renderer = icon.AddComponent<SpriteRenderer>();
 			renderer.sprite = sprite;
 
 			var screenPosition = new Vector3();
@@ -67,10 +67,10 @@ namespace Picross
 			worldPosition.z = 0;
 
 			// Staggered by index: the last icon (99) starts after 4.95 s and ends near 6.95 s.
-			LeanTween.scale(icon, new Vector3(12.0f, 12.0f, 12.0f), 2.0f)
+			LeanTween.scale(icon, new Vector3(12.0f, 12.0f, 12.0f), ANIMATION_TIME)
 				.setDelay(index * SPAWN_DELAY).setEase(LeanTweenType.easeOutBack);
 
-			LeanTween.move(icon, worldPosition, 2.0f)
+			LeanTween.move(icon, worldPosition, ANIMATION_TIME)
 				.setDelay(index * SPAWN_DELAY).setEase(LeanTweenType.easeOutBack);
 
 			AudioSystem.PlayEffectDelayed(spawnSound, 1.0f, index * SPAWN_DELAY);
