@@ -117,36 +117,36 @@ namespace Picross {
             mainMixer.SetFloat("soundEffectsVolume", -80 + 80 * Mathf.Pow(soundEffects, 0.5f));
         }
 
-		public static void PlayEffect(AudioClip scrollHoverSound, float v = 1f)
+		public static void PlayEffect(AudioClip clip, float volume = 1f)
 		{
 			GameObject soundEffectsSourceGameObject = Instantiate(Resources.Load<GameObject>("SoundEffectSource"));
 			AudioSource soundEffectsSource = soundEffectsSourceGameObject.GetComponent<AudioSource>();
-			soundEffectsSource.clip = scrollHoverSound;
-			soundEffectsSource.volume = v;
+			soundEffectsSource.clip = clip;
+			soundEffectsSource.volume = volume;
 			soundEffectsSource.Play();
 
 			effectSources.Add(soundEffectsSource);
 
 			soundEffectsSourceGameObject.transform.SetParent(soundEffectsFolder);
-			soundEffectsSourceGameObject.name = scrollHoverSound.name;
+			soundEffectsSourceGameObject.name = clip.name;
 		}
 
 		/// <summary>
 		/// Same as PlayEffect but starts after delay seconds; until then isPlaying stays false, so
 		/// Update may destroy the source before it sounds.
 		/// </summary>
-		public static void PlayEffectDelayed(AudioClip scrollHoverSound, float v, float delay)
+		public static void PlayEffectDelayed(AudioClip clip, float volume, float delay)
 		{
 			GameObject soundEffectsSourceGameObject = Instantiate(Resources.Load<GameObject>("SoundEffectSource"));
 			AudioSource soundEffectsSource = soundEffectsSourceGameObject.GetComponent<AudioSource>();
-			soundEffectsSource.clip = scrollHoverSound;
-			soundEffectsSource.volume = v;
+			soundEffectsSource.clip = clip;
+			soundEffectsSource.volume = volume;
 			soundEffectsSource.PlayDelayed(delay);
 
 			effectSources.Add(soundEffectsSource);
 
 			soundEffectsSourceGameObject.transform.SetParent(soundEffectsFolder);
-			soundEffectsSourceGameObject.name = scrollHoverSound.name;
+			soundEffectsSourceGameObject.name = clip.name;
 		}
 	}
 }

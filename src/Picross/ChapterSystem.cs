@@ -45,8 +45,8 @@ namespace Picross
             // otherwise.
             systems.setFlag(Systems.Flag.CHAPTER_SELECTION, true);
             levels = GetComponent<LevelRosterSystem>();
-            string path = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
-            PlayerProfile profile = PlayerProfile.Load(path);
+            string profileName = PlayerPrefs.GetString(Const.CURRENT_PROFILE_PREF, string.Empty);
+            PlayerProfile profile = PlayerProfile.Load(profileName);
 
             // Every five solved levels unlock one more chapter; with 7 solved, chapters 0 and 1
             // are playable. Chapter 0 is always playable.

@@ -109,8 +109,8 @@ namespace Picross{
 			hideControlPanel ();
 		}
 
-		private void movePanel(RectTransform panel, bool mmovingOnX, float to){
-			if (mmovingOnX)
+		private void movePanel(RectTransform panel, bool movingOnX, float to){
+			if (movingOnX)
 				LeanTween.moveX (panel, to, 0.5f);
 			else
 				LeanTween.moveY (panel, to, 0.5f);

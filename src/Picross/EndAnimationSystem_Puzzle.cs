@@ -63,30 +63,30 @@ namespace Picross
             LeanTween.scale(gameBoardParent, new Vector3(0.6f, 0.6f, 0.6f), 1f);
             LeanTween.alpha(pictureFrame, 1f, 1f).setDelay(1f);
 
-            foreach(Transform transform in gameBoardParent.transform)
+            foreach(Transform child in gameBoardParent.transform)
             {
                 // Separators are faded out rather than treated as cells.
-                if(transform.name.StartsWith("separator"))
+                if(child.name.StartsWith("separator"))
                 {
-                    LeanTween.alpha(transform.gameObject, 0f, 1f);
+                    LeanTween.alpha(child.gameObject, 0f, 1f);
 
                     continue;
                 }
 
-                Vector2 boardPosition = GameboardSystem.worldToBoardPosition(transform.position);
+                Vector2 boardPosition = GameboardSystem.worldToBoardPosition(child.position);
                 int? solutionLayer = solution.getPixelLayer((int)boardPosition.x, (int)boardPosition.y);
 
                 // Cells empty in the solution fade out, leaving only the picture.
                 if(solutionLayer == null)
                 {
-                    LeanTween.alpha(transform.gameObject, 0f, 2f);
+                    LeanTween.alpha(child.gameObject, 0f, 2f);
                     continue;
                 }
 
                 // Filled cells get the full sprite and their first child, the pattern overlay,
                 // fades away.
-                transform.GetComponent<SpriteRenderer>().sprite = palette.fullSprite;
-                GameObject pattern = transform.transform.GetChild(0).gameObject;
+                child.GetComponent<SpriteRenderer>().sprite = palette.fullSprite;
+                GameObject pattern = child.GetChild(0).gameObject;
                 LeanTween.alpha(pattern, 0f, 2f);
             }
 
@@ -103,9 +103,9 @@ namespace Picross
             hideControlPanel();
         }
 
-        private void movePanel(RectTransform panel, bool mmovingOnX, float to)
+        private void movePanel(RectTransform panel, bool movingOnX, float to)
         {
-            if(mmovingOnX)
+            if(movingOnX)
                 LeanTween.moveX(panel, to, 0.5f);
             else
                 LeanTween.moveY(panel, to, 0.5f);
@@ -115,12 +115,12 @@ namespace Picross
         {
             int index = 0;
 
-            foreach (RectTransform transform in controlPanel)
+            foreach (RectTransform button in controlPanel)
             {
                 // Scale is set to zero at once, so the tween to zero adds only its timing; each
                 // item's delay is 0.005 s more than the one before.
-                transform.localScale = Vector3.zero;
-                LeanTween.scale(transform, Vector3.zero, 0.5f).setEase(LeanTweenType.easeInBack).setDelay(index * 0.005f);
+                button.localScale = Vector3.zero;
+                LeanTween.scale(button, Vector3.zero, 0.5f).setEase(LeanTweenType.easeInBack).setDelay(index * 0.005f);
 
                 index++;
             }

@@ -246,7 +246,7 @@ namespace Picross
         /// </summary>
         private bool isColumnEmpty(int x, int layer)
         {
-            Color emptyLayer = solution.getLayerColor(layer);
+            Color layerColor = solution.getLayerColor(layer);
             bool empty = true;
             for (int j = 0; j < Const.BOARD_HEIGHT; j++)
             {
@@ -256,7 +256,7 @@ namespace Picross
                     continue;
                 }
 
-                if (emptyLayer == color)
+                if (layerColor == color)
                 {
                     empty = false;
                 }
@@ -283,7 +283,7 @@ namespace Picross
         private bool isRowEmpty(int y, int layer)
         {
             bool empty = true;
-            Color emptyLayer = solution.getLayerColor(layer);
+            Color layerColor = solution.getLayerColor(layer);
             for (int i = 0; i < Const.BOARD_WIDTH; i++)
             {
                 Color? color = solution.getPixelColor(i, y);
@@ -292,7 +292,7 @@ namespace Picross
                     continue;
                 }
 
-                if (emptyLayer == color)
+                if (layerColor == color)
                 {
                     empty = false;
                 }

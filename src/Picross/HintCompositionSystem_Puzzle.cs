@@ -111,20 +111,20 @@ namespace Picross
             }
 
             // Spacing in pixels per world unit: screen height over the view's world height, with
-            // different divisors for rows (width) and columns (height).
-            float width = Screen.height / (Camera.main.orthographicSize * 2) / 1.6f;
-            float height = Screen.height / (Camera.main.orthographicSize * 2) / 1.5f;
+            // different divisors for rows and columns.
+            float rowIndent = Screen.height / (Camera.main.orthographicSize * 2) / 1.6f;
+            float colIndent = Screen.height / (Camera.main.orthographicSize * 2) / 1.5f;
 
             Vector3 position;
             if (column)
             {
                 // Later runs in a column stack upward and runs in a row go right, one spacing step
                 // per clusterIndex.
-                position = new Vector3(roughPosition.x, roughPosition.y + clusterIndex * height, 0);
+                position = new Vector3(roughPosition.x, roughPosition.y + clusterIndex * colIndent, 0);
             }
             else
             {
-                position = new Vector3(roughPosition.x + clusterIndex * width, roughPosition.y, 0);
+                position = new Vector3(roughPosition.x + clusterIndex * rowIndent, roughPosition.y, 0);
             }
 
             // Alpha is forced to 1 so hints stay opaque whatever the layer colour's alpha is.

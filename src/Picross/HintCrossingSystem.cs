@@ -98,12 +98,12 @@ namespace Picross
                     continue;
                 
                 // if cluster is already crossed - skip it.
-                Crossed c = alreadyCrossed.Find(myItem => myItem.positionIndex == cluster.positionIndex
+                Crossed crossedHint = alreadyCrossed.Find(myItem => myItem.positionIndex == cluster.positionIndex
                     && myItem.column == cluster.isColumn
                     && myItem.clusterIndex == cluster.clusterIndex);
                 // Without this check addCross would fetch another pooled cross for the same hint
                 // each time a tile finishes.
-                if (c != null)
+                if (crossedHint != null)
                     continue;
                 
                 // Only separated clusters are crossed; a cross is never removed here once added.

@@ -100,11 +100,11 @@ namespace Picross
 
         private void OnRewardFinished()
         {
-            Item Item = RewardingSystem.RewardedItem;
-            int newAmount = this.getItemCount(Item) + 1;
-            this.setItemCount(Item, newAmount);
+            Item rewarded = RewardingSystem.RewardedItem;
+            int newAmount = this.getItemCount(rewarded) + 1;
+            this.setItemCount(rewarded, newAmount);
 
-            changedItem = Item;
+            changedItem = rewarded;
 
             // Only the step from zero to one fires resupply.
             if (newAmount == 1)

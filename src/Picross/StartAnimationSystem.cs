@@ -104,9 +104,9 @@ namespace Picross
             }
         }
 
-        private void showPanel(RectTransform panel, bool mmovingOnX, float to)
+        private void showPanel(RectTransform panel, bool movingOnX, float to)
         {
-            if (mmovingOnX)
+            if (movingOnX)
             {
                 LeanTween.moveX(panel, to, 1).setEase(LeanTweenType.easeOutBounce);
             }

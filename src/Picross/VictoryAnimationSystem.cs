@@ -24,7 +24,7 @@ namespace Picross
 		{
 			PanelAnimationSystem.ShowPanel(victoryPanel, 1.0f);
 
-			var lookout = GetComponent<LevelRosterSystem>();
+			var roster = GetComponent<LevelRosterSystem>();
 			int index = 0;
 
 			for (int y = 8; y >= 0; y--)
@@ -35,7 +35,7 @@ namespace Picross
 					// grows, so slots 100 to 107 stay empty.
 					if (index < 100)
 					{
-						spawnLevelIcon(x, y, index, lookout.getLevelName(index));
+						spawnLevelIcon(x, y, index, roster.getLevelName(index));
 					}
 					index++;
 				}
