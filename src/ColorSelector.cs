@@ -140,20 +140,9 @@ public class ColorSelector : MonoBehaviour
             ColorIndexGroup group = colorIndexGroups[index];
             group.input.interactable = true;
             group.button.interactable = true;
-
-            int paletteIndex;
-            if (!int.TryParse(group.input.text, out paletteIndex) || paletteIndex < 0 || paletteIndex >= palette.colors.Count)
-            {
-                group.input.text = "0";
-                continue;
-            }
-
-            ColorBlock colors = group.button.colors;
-            colors.normalColor = palette.colors[paletteIndex];
-            colors.highlightedColor = palette.colors[paletteIndex];
-            group.button.colors = colors;
         }
-        modifyColorSelection();
+        // The enabled slots are read, checked and colored as after an edit.
+        onColorIndexChanged();
     }
 
     /// <summary>
